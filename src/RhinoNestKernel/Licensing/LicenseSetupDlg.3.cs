@@ -24,7 +24,7 @@ namespace RhinoNestKernel.Licensing
         /// </summary>
         private void OnLicenseTypeChanged(object sender, EventArgs e)
         {
-            string phone = LicenseManager.FromDisplayText(countryCombo.Text);
+            string phone = CurveHelpers.LicenseManager.FromDisplayText(countryCombo.Text);
             if (!string.IsNullOrEmpty(phone))
             {
                 LicenseGate.Checker.Phone = phone;

@@ -231,7 +231,7 @@ namespace RhinoNestKernel.Licensing
                 int index = 0;
                 for (int i = 0; i < countryCombo.Items.Count; i++)
                 {
-                    if (LicenseManager.FromDisplayText(countryCombo.Items[i].ToString()) == savedCountry)
+                    if (CurveHelpers.LicenseManager.FromDisplayText(countryCombo.Items[i].ToString()) == savedCountry)
                     {
                         index = i;
                         break;

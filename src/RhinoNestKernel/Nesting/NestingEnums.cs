@@ -1,5 +1,4 @@
 using System;
-using RhinoNestKernel.Geometry;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 

@@ -201,7 +201,7 @@ namespace RhinoNestKernel.Nesting
         private void m_BackgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
 
-            if (!LicenseGate.Checker.IsLicensed())
+            if (!LicenseGate.Checker.HasValidLicense())
             {
                 DialogResult result = MessageBox.Show(RNLocalization.Localize.sRhinoNest_Invalid_License, RNLocalization.Localize.sRhinoNest, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;

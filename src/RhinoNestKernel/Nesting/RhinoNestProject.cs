@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Rhino.Geometry;
 
-using RhinoNestKernel.Processes;
 
 namespace RhinoNestKernel.Nesting
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Rhino.Geometry;
-using RhinoNestKernel.Processes;
 
 namespace RhinoNestKernel.Nesting
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Rhino.Geometry;
 
-using RhinoNestKernel.Processes;
 
 namespace RhinoNestKernel.Nesting
 {

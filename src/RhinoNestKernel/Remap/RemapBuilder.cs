@@ -1,4 +1,3 @@
-using RhinoNestKernel.Geometry;
 
 namespace RhinoNestKernel.Remap
 {
