@@ -16,6 +16,14 @@ namespace Rhino.Geometry
         Any = 4,
     }
 
+    public partial class AreaMassProperties
+    {
+        public static AreaMassProperties Compute(Surface surface)
+        {
+            throw new NotImplementedException();
+        }
+    }
+
     public class MeshingParameters
     {
         public static MeshingParameters Smooth { get { return new MeshingParameters(); } }
