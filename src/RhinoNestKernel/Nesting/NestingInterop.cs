@@ -15,7 +15,9 @@ namespace RhinoNestKernel.Nesting
 
     /// <summary>
     /// One part as the native engine reads it: its parameters and its outline as x,y pairs in a
-    /// fixed buffer of 2000 doubles. The layout must match the engine's record.
+    /// buffer of 2000 doubles. The layout must match the engine's record. The buffer goes to the
+    /// engine as a pointer to its doubles, not inline: Mono passes no argument by value past about
+    /// 10 000 bytes, and 2000 inline doubles would make the record 16 024 bytes.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
     public struct NestingObjectsWrapper
@@ -26,7 +28,7 @@ namespace RhinoNestKernel.Nesting
         public int Priority;
         public int Criterion;
         public int VertexCount;
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2000)]
+        [MarshalAs(UnmanagedType.LPArray)]
         public double[] punts;
 
         public NestingObjectsWrapper(int id, int copies, int orientation, int priority, int criterion, int vertexCount)
