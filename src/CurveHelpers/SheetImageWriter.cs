@@ -86,7 +86,8 @@ namespace CurveHelpers
             if (string.IsNullOrEmpty(text))
                 return y;
             float lineHeight = font.GetHeight(graphics);
-            return WriteLine(graphics, text, font, brush, margin, y - lineHeight, width, alignment) - 2 * lineHeight;
+            WriteLine(graphics, text, font, brush, margin, y - lineHeight, width, alignment);
+            return y - lineHeight;
         }
     }
 }
