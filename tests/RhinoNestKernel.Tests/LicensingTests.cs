@@ -1,4 +1,7 @@
+using System.Reflection;
+using System.Windows.Forms;
 using CurveHelpers;
+using DevComponents.DotNetBar.Controls;
 using Rhino.PlugIns;
 using RhinoNestKernel.Licensing;
 using Xunit;
@@ -7,20 +10,150 @@ namespace RhinoNestKernel.Tests
 {
     public class LicensingTests
     {
-        [Fact]
-        public void LicenceGateRefuses()
+        private const BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+
+        private static T Field<T>(object owner, string name)
         {
-            Assert.False(LicenseGate.IsLicensed);
-            Assert.Equal(Alignment.Spread, LicenseGate.GetLicenseStatus());
+            return (T)owner.GetType().GetField(name, Private).GetValue(owner);
+        }
+
+        private static object Call(object owner, string name, params object[] args)
+        {
+            return owner.GetType().GetMethod(name, Private).Invoke(owner, args);
         }
 
         [Fact]
-        public void DialogShows()
+        public void LicenceGateRefusesAndReportsItsStatus()
+        {
+            Assert.False(LicenseGate.IsLicensed);
+            Assert.Equal(Alignment.Spread, LicenseGate.GetLicenseStatus());
+            Assert.False(LicenseGate.Checker.IsEvaluationMode());
+            Assert.False(LicenseGate.Checker.IsInvalidLicense());
+        }
+
+        [Theory]
+        [InlineData(null)]
+        [InlineData("")]
+        [InlineData("user;code1;code2")]
+        [InlineData("a;b;c;d;e")]
+        public void ValidatorRejectsTextWithoutFourParts(string text)
+        {
+            Assert.Equal(ValidateResult.ErrorShowMessage, LicenseValidator.ValidateLicense(text, out LicenseData data));
+            Assert.NotNull(data);
+        }
+
+        [Fact]
+        public void ValidatorFillsTheDataAndConfiguresTheManagerWhichStillRefuses()
+        {
+            string text = "user;computer-key-0123;machine;tail";
+            Assert.Equal(ValidateResult.Success, LicenseValidator.ValidateLicense(text, out LicenseData data));
+            Assert.Equal(text, data.ProductLicense);
+            Assert.Equal("user;computer-k", data.SerialNumber);
+            Assert.Equal(ResourceStrings.PluginTitle, data.LicenseTitle);
+            Assert.Equal(LicenseBuildType.Release, data.BuildType);
+            Assert.NotNull(data.ProductIcon);
+            Assert.True(LicenseGate.Checker.IsConfigured);
+            Assert.Equal("computer-key-0123", LicenseGate.Checker.ComputerKey);
+            Assert.Equal("machine", LicenseGate.Checker.MachineName);
+            Assert.False(LicenseGate.Checker.HasValidLicense());
+        }
+
+        [Fact]
+        public void ManagerKeepsContactFieldsAndTheProtectedKeyInTheRegistry()
+        {
+            var manager = new LicenseManager();
+            manager.UserName = "Ada";
+            manager.Company = "Looms";
+            manager.Email = "ada@looms.example";
+            manager.Address = "555-0100";
+            manager.Phone = "S3874";
+            manager.LicenseKey = "KEY-123";
+            string stored = RegistryStore.GetUserRegistryValue(StringResources.ReadString(3826));
+            Assert.NotEqual("KEY-123", stored);
+            Assert.Equal("KEY-123", KeyProtector.Decrypt(stored));
+
+            var reader = new LicenseManager();
+            Assert.Equal("Ada", reader.UserName);
+            Assert.Equal("Looms", reader.Company);
+            Assert.Equal("ada@looms.example", reader.Email);
+            Assert.Equal("555-0100", reader.Address);
+            Assert.Equal("S3874", reader.Phone);
+            // Without a valid licence a new manager puts its default key back in place.
+            Assert.Equal(StringResources.ReadString(10342), reader.LicenseKey);
+            Assert.Equal(string.Empty, KeyProtector.Decrypt("not base64"));
+            Assert.Equal(string.Empty, KeyProtector.Decrypt(string.Empty));
+        }
+
+        [Fact]
+        public void DialogWalksThroughItsStepsAsTheContactFormFills()
         {
             using (var dialog = new LicenseSetupDlg())
             {
                 dialog.Show();
-                Assert.True(dialog.Visible);
+                Application.DoEvents();
+                var countries = Field<ComboBoxEx>(dialog, "countryCombo");
+                var contact = Field<GroupPanel>(dialog, "userInfoGroup");
+                var activation = Field<GroupPanel>(dialog, "activationGroup");
+                Assert.Equal(238, countries.Items.Count);
+                Assert.False(contact.Visible);
+
+                Field<TextBoxX>(dialog, "nameBox").Text = "Ada";
+                Field<TextBoxX>(dialog, "companyBox").Text = "Looms";
+                Assert.True(contact.Visible);
+                Assert.False(activation.Visible);
+
+                // The e-mail must hold both marker strings of the string table.
+                Field<TextBoxX>(dialog, "emailBox").Text = StringResources.ReadString(11094) + "ada" + StringResources.ReadString(11097);
+                Field<TextBoxX>(dialog, "phoneBox").Text = "555-0100";
+                Assert.False(activation.Visible);
+                countries.SelectedIndex = 3;
+                Assert.True(activation.Visible);
+                Assert.Equal(CurveHelpers.LicenseManager.FromDisplayText(countries.Text), LicenseGate.Checker.Phone);
+
+                Field<TextBoxX>(dialog, "companyBox").Text = string.Empty;
+                Assert.True(contact.Visible);
+                Assert.False(activation.Visible);
+            }
+        }
+
+        [Fact]
+        public void DialogNormalisesTheKeyAndActivationIsRefused()
+        {
+            using (var dialog = new LicenseSetupDlg())
+            {
+                dialog.Show();
+                Application.DoEvents();
+                Field<TextBoxX>(dialog, "licenseKeyBox").Text = "40ab";
+                Assert.Equal("AB", LicenseGate.Checker.LicenseKey);
+                Assert.True(Field<RadioButton>(dialog, "productKeyRadio").Checked);
+
+                Call(dialog, "OnActivateClicked", null, System.EventArgs.Empty);
+                while (Field<System.ComponentModel.BackgroundWorker>(dialog, "activationWorker") != null)
+                    Application.DoEvents();
+                Assert.False(LicenseGate.Checker.HasValidLicense());
+                Assert.False(LicenseGate.IsLicensed);
+            }
+        }
+
+        [Fact]
+        public void ActivationRequestNeedsEveryField()
+        {
+            using (var dialog = new LicenseSetupDlg())
+            {
+                var checker = LicenseGate.Checker;
+                checker.LicenseKey = "AB";
+                checker.UserName = "Ada";
+                checker.Company = "Looms";
+                checker.Email = "ada@looms.example";
+                checker.Address = "555-0100";
+                checker.Phone = "S3874";
+                string request = (string)Call(dialog, "BuildActivationRequest");
+                string template = StringResources.ReadString(11422);
+                Assert.StartsWith(string.Format(template, '?', StringResources.ReadString(11343), "AB"), request);
+                Assert.EndsWith(string.Format(template, StringResources.ReadString(11419), StringResources.ReadString(11400), checker.MachineName), request);
+
+                checker.Configure("AB", string.Empty, string.Empty);
+                Assert.Equal(string.Empty, (string)Call(dialog, "BuildActivationRequest"));
             }
         }
     }
