@@ -85,5 +85,55 @@ namespace RhinoNestKernel.Tests
 
             Assert.Empty(groups);
         }
+
+        [Theory]
+        [InlineData(0, 1, 1)] // squares touching at a corner are one region
+        [InlineData(1, 1, 1)] // light reaching the picture's edge through a gap is no hole
+        [InlineData(2, 1, 2)] // light touching the outside only at a corner is a hole
+        [InlineData(3, 2, 2)] // an island in a hole is a region of its own
+        public void GroupsRegionsAndHoles(int picture, int regions, int paths)
+        {
+            Func<int, int, bool>[] pictures =
+            {
+                (x, y) => Box(x, y, 2, 2, 3) || Box(x, y, 5, 5, 3),
+                (x, y) => Box(x, y, 2, 2, 10) && !Box(x, y, 3, 3, 8) && !(x == 7 && y == 2),
+                (x, y) => Box(x, y, 2, 2, 10) && !Box(x, y, 3, 3, 8) && !(x == 2 && y == 2),
+                (x, y) => Box(x, y, 2, 2, 10) && !Box(x, y, 3, 3, 8) || Box(x, y, 6, 6, 2),
+            };
+            var groups = Trace(Picture(15, 15, pictures[picture]), false);
+
+            Assert.Equal(regions, groups.Count);
+            Assert.Equal(paths, ((ArrayList)groups[0]).Count);
+        }
+
+        [Theory]
+        [InlineData(0xFF666666, 50, 1, true)] // 40 % grey is dark below 50 %
+        [InlineData(0xFF666666, 30, 1, false)]
+        [InlineData(0x00000000, 50, 1, false)] // transparent counts as white
+        [InlineData(0xFF000000, 50, 2, true)] // a diagonal pair is a two-pixel region
+        [InlineData(0xFF000000, 50, 3, false)]
+        public void CleaningThresholdsAndDropsSpecks(uint argb, int smoothFactor, int cleaningPixel, bool dark)
+        {
+            var bmp = Picture(4, 4, (x, y) => false);
+            bmp.SetPixel(1, 1, Color.FromArgb((int)argb));
+            bmp.SetPixel(2, 2, Color.FromArgb((int)argb));
+            Vectorizer.CleaningPixel = cleaningPixel;
+
+            var grid = Vectorizer.Cleaning(bmp, smoothFactor);
+
+            Assert.Equal(dark ? 2 : 0, grid.Cast<bool>().Count(d => d));
+        }
+
+        [Theory]
+        [InlineData(1, true)]
+        [InlineData(2, false)] // a right angle turns by less than 2 radians
+        public void CornerToleranceKeepsOrRoundsSquareCorners(double cornerTolerance, bool corners)
+        {
+            var square = Path(Trace(Picture(20, 20, (x, y) => Box(x, y, 5, 5, 10)), true, cornerTolerance), 0, 0);
+
+            Assert.All(square, s => Assert.Equal(corners ? Vectorizer.SegmentKind.Line : Vectorizer.SegmentKind.Cubic, s.Type));
+            if (corners)
+                Assert.Equal(Corners(15, 5, 15, 15, 5, 15, 5, 5), square.Select(s => s.StartPoint));
+        }
     }
 }
