@@ -275,11 +275,11 @@ namespace RhinoNestKernel.Raster2Vector
             }
             if (sharp.Count == 0)
             {
-                FitRun(outline, polygon[0], polygon[0], segments);
+                FitRun(outline, polygon[0], polygon[0], true, segments);
             }
             for (int k = 0; k < sharp.Count; k++)
             {
-                FitRun(outline, sharp[k], sharp[(k + 1) % sharp.Count], segments);
+                FitRun(outline, sharp[k], sharp[(k + 1) % sharp.Count], false, segments);
             }
             return segments.ToArray();
         }
@@ -350,9 +350,10 @@ namespace RhinoNestKernel.Raster2Vector
 
         /// <summary>
         /// Fits the outline from point first to point last (all the way round when they are the
-        /// same): one line when every point is within Tolerance of the chord, else cubics.
+        /// same): a smooth loop with cubics, else from corner to corner with one line when every
+        /// point is within Tolerance of the chord, or with cubics.
         /// </summary>
-        private static void FitRun(List<Vec> outline, int first, int last, List<PathSegment> segments)
+        private static void FitRun(List<Vec> outline, int first, int last, bool smooth, List<PathSegment> segments)
         {
             int n = outline.Count, i = first;
             var points = new List<Vec>();
@@ -370,7 +371,7 @@ namespace RhinoNestKernel.Raster2Vector
             while (i != last);
             points.Add(outline[last]);
             int end = points.Count - 1;
-            if (first == last)
+            if (smooth)
             {
                 Vec t = (outline[(first + 1) % n] - outline[(first + n - 1) % n]).Unit;
                 FitCubic(points, 0, end, t, -1 * t, segments);
