@@ -40,9 +40,9 @@ namespace Rhino.Geometry.Intersect
 
     public static class Intersection
     {
-        /// <summary>One event per place where the curves come within tolerance: touches found on
-        /// neighbouring segments of both curves (a crossing at a corner, a stretch of overlap) make
-        /// one event, at the closest pair of points. Events run along curve A.</summary>
+        /// <summary>One event per place where the curves come within tolerance: the touches of
+        /// one contact (a crossing at a corner, a stretch of overlap) make one event, at its closest
+        /// pair of points. Events run along curve A.</summary>
         public static CurveIntersections CurveCurve(Curve curveA, Curve curveB, double tolerance, double overlapTolerance)
         {
             if (curveA == null || curveB == null)
@@ -67,8 +67,6 @@ namespace Rhino.Geometry.Intersect
                     {
                         hits.Add(new Hit
                         {
-                            SegmentA = i - 1,
-                            SegmentB = j - 1,
                             Distance = distance,
                             LengthA = lengthsA[i - 1] + s * (lengthsA[i] - lengthsA[i - 1]),
                             LengthB = lengthsB[j - 1] + t * (lengthsB[j] - lengthsB[j - 1]),
@@ -78,13 +76,13 @@ namespace Rhino.Geometry.Intersect
                     }
                 }
             }
+            hits = hits.OrderBy(h => h.LengthA).ToList();
             var cluster = Enumerable.Range(0, hits.Count).ToArray();
-            for (int m = 0; m < hits.Count; m++)
-                for (int n = m + 1; n < hits.Count; n++)
-                    if (hits[m].PointA.DistanceTo(hits[n].PointA) <= tolerance
-                        || (Neighbours(hits[m].SegmentA, hits[n].SegmentA, a.Count - 1, curveA.IsClosed)
-                            && Neighbours(hits[m].SegmentB, hits[n].SegmentB, b.Count - 1, curveB.IsClosed)))
-                        Join(cluster, m, n);
+            for (int m = 1; m < hits.Count; m++)
+                if (OneContact(curveA, b, hits[m - 1], hits[m], tolerance))
+                    Join(cluster, m - 1, m);
+            if (curveA.IsClosed && hits.Count > 1 && OneContact(curveA, b, hits[hits.Count - 1], hits[0], tolerance))
+                Join(cluster, hits.Count - 1, 0);
             var events = hits.Select((hit, index) => new { hit, root = Root(cluster, index) })
                 .GroupBy(x => x.root)
                 .Select(g => g.Select(x => x.hit).OrderBy(h => h.Distance).First())
@@ -101,7 +99,6 @@ namespace Rhino.Geometry.Intersect
 
         private class Hit
         {
-            public int SegmentA, SegmentB;
             public double Distance, LengthA, LengthB;
             public Point3d PointA, PointB;
         }
@@ -114,10 +111,36 @@ namespace Rhino.Geometry.Intersect
             return lengths;
         }
 
-        private static bool Neighbours(int i, int j, int segmentCount, bool closed)
+        /// <summary>Two touches along curve A are one contact when A stays within tolerance of B
+        /// from one to the other (through the seam of a closed A when the first comes later).</summary>
+        private static bool OneContact(Curve curveA, List<Point3d> b, Hit first, Hit second, double tolerance)
         {
-            int gap = Math.Abs(i - j);
-            return gap <= 1 || (closed && gap == segmentCount - 1);
+            if (first.PointA.DistanceTo(second.PointA) <= tolerance)
+                return true;
+            double total = curveA.GetLength();
+            List<Point3d> between;
+            double middle;
+            if (first.LengthA <= second.LengthA)
+            {
+                between = curveA.PointsBetween(first.LengthA, second.LengthA);
+                middle = (first.LengthA + second.LengthA) / 2;
+            }
+            else
+            {
+                between = curveA.PointsBetween(first.LengthA, total);
+                between.AddRange(curveA.PointsBetween(0, second.LengthA));
+                middle = (first.LengthA + second.LengthA + total) / 2 % total;
+            }
+            between.Add(curveA.PointAtLength(middle));
+            return between.All(p => DistanceTo(b, p) <= tolerance);
+        }
+
+        private static double DistanceTo(List<Point3d> polyline, Point3d p)
+        {
+            double best = double.MaxValue;
+            for (int i = 1; i < polyline.Count; i++)
+                best = Math.Min(best, Curve.PointSegmentDistance(p, polyline[i - 1], polyline[i]));
+            return best;
         }
 
         private static int Root(int[] cluster, int i)
