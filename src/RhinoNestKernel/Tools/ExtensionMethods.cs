@@ -5,9 +5,13 @@ namespace RhinoNestKernel.Tools
 {
     internal static class ExtensionMethods
     {
+        /// <summary>
+        /// The brep's outline: its naked edges, the ones that bound a single face, joined into
+        /// as few curves as possible. A closed solid has no naked edge and gives none.
+        /// </summary>
         internal static Curve[] c5a3e9797a86acd25e78142cc99c59872(this Brep brep)
         {
-            throw new NotImplementedException();
+            return Curve.JoinCurves(brep.DuplicateNakedEdgeCurves(true, true));
         }
     }
 }

@@ -1,9 +1,9 @@
-// Stand-in for the CAD host's API: points, meshes, surfaces, breps, hatches and annotations.
+// Stand-in for the CAD host's API: points, point clouds and the area of surfaces.
+// Meshes are in Mesh.cs, surfaces and breps in Brep.cs, hatches and annotations in Annotation.cs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Rhino.DocObjects;
-using Rhino.Geometry.Collections;
 
 namespace Rhino.Geometry
 {
@@ -18,15 +18,14 @@ namespace Rhino.Geometry
 
     public partial class AreaMassProperties
     {
+        /// <summary>The area of the surface's tessellation; null for an invalid surface.</summary>
         public static AreaMassProperties Compute(Surface surface)
         {
-            throw new NotImplementedException();
+            if (surface == null || !surface.IsValid)
+                return null;
+            return new AreaMassProperties(surface.tessellation.Triangles()
+                .Sum(t => Vector3d.CrossProduct(t[1] - t[0], t[2] - t[0]).Length / 2.0));
         }
-    }
-
-    public class MeshingParameters
-    {
-        public static MeshingParameters Smooth { get { return new MeshingParameters(); } }
     }
 
     public class Point : GeometryBase
@@ -105,266 +104,5 @@ namespace Rhino.Geometry
         {
             return GetEnumerator();
         }
-    }
-
-    public class Mesh : GeometryBase
-    {
-        public Mesh()
-        {
-        }
-
-        public override ObjectType ObjectType { get { return ObjectType.Mesh; } }
-
-        public override bool IsValid { get { throw new NotImplementedException(); } }
-
-        public override BoundingBox GetBoundingBox(bool accurate)
-        {
-            throw new NotImplementedException();
-        }
-
-        public override bool Transform(Transform xform)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void Append(Mesh other)
-        {
-            throw new NotImplementedException();
-        }
-
-        public Polyline[] GetOutlines(Plane plane)
-        {
-            throw new NotImplementedException();
-        }
-
-        public static Mesh CreateFromClosedPolyline(Polyline polyline)
-        {
-            throw new NotImplementedException();
-        }
-
-        public static Mesh CreateFromPlane(Plane plane, Interval xInterval, Interval yInterval, int xCount, int yCount)
-        {
-            throw new NotImplementedException();
-        }
-
-        public static Mesh[] CreateFromBrep(Brep brep, MeshingParameters meshingParameters)
-        {
-            throw new NotImplementedException();
-        }
-    }
-
-    public class Surface : GeometryBase
-    {
-        internal Surface()
-        {
-        }
-
-        public override ObjectType ObjectType { get { return ObjectType.Surface; } }
-
-        public override bool IsValid { get { throw new NotImplementedException(); } }
-
-        public override BoundingBox GetBoundingBox(bool accurate)
-        {
-            throw new NotImplementedException();
-        }
-
-        public override bool Transform(Transform xform)
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool IsPlanar(double tolerance)
-        {
-            throw new NotImplementedException();
-        }
-
-        public virtual Brep ToBrep()
-        {
-            throw new NotImplementedException();
-        }
-    }
-
-    public class Extrusion : Surface
-    {
-        public override ObjectType ObjectType { get { return ObjectType.Extrusion; } }
-    }
-
-    public class BrepFace : Surface
-    {
-        public int[] AdjacentEdges()
-        {
-            throw new NotImplementedException();
-        }
-    }
-
-    public class BrepEdge : Curve
-    {
-        internal BrepEdge(IEnumerable<Point3d> points) : base(points)
-        {
-        }
-    }
-
-    public class Brep : GeometryBase
-    {
-        public override ObjectType ObjectType { get { return ObjectType.Brep; } }
-
-        public override bool IsValid { get { throw new NotImplementedException(); } }
-
-        public BrepFaceList Faces { get { throw new NotImplementedException(); } }
-
-        public BrepEdgeList Edges { get { throw new NotImplementedException(); } }
-
-        public override BoundingBox GetBoundingBox(bool accurate)
-        {
-            throw new NotImplementedException();
-        }
-
-        public override bool Transform(Transform xform)
-        {
-            throw new NotImplementedException();
-        }
-    }
-
-    public class Hatch : GeometryBase
-    {
-        public override ObjectType ObjectType { get { return ObjectType.Hatch; } }
-
-        public override bool IsValid { get { throw new NotImplementedException(); } }
-
-        public override BoundingBox GetBoundingBox(bool accurate)
-        {
-            throw new NotImplementedException();
-        }
-
-        public override bool Transform(Transform xform)
-        {
-            throw new NotImplementedException();
-        }
-
-        public Curve[] Get3dCurves(bool outer)
-        {
-            throw new NotImplementedException();
-        }
-    }
-
-    public class TextDot : GeometryBase
-    {
-        public TextDot(string text, Point3d location)
-        {
-            Text = text;
-            Point = location;
-        }
-
-        public Point3d Point { get; set; }
-
-        public string Text { get; set; }
-
-        public override ObjectType ObjectType { get { return ObjectType.TextDot; } }
-
-        public override bool IsValid { get { return Point.IsValid && !string.IsNullOrEmpty(Text); } }
-
-        public override BoundingBox GetBoundingBox(bool accurate)
-        {
-            return new BoundingBox(Point, Point);
-        }
-
-        public override bool Transform(Transform xform)
-        {
-            Point = xform * Point;
-            return true;
-        }
-    }
-
-    public abstract class AnnotationBase : GeometryBase
-    {
-        public Plane Plane { get; set; } = Plane.WorldXY;
-
-        public double TextHeight { get; set; } = 1.0;
-
-        public string Text { get; set; }
-
-        public override ObjectType ObjectType { get { return ObjectType.Annotation; } }
-
-        public override bool Transform(Transform xform)
-        {
-            var plane = Plane;
-            plane.Transform(xform);
-            Plane = plane;
-            return true;
-        }
-    }
-
-    public class TextEntity : AnnotationBase
-    {
-        public TextEntity()
-        {
-        }
-
-        public override bool IsValid { get { throw new NotImplementedException(); } }
-
-        public override BoundingBox GetBoundingBox(bool accurate)
-        {
-            throw new NotImplementedException();
-        }
-
-        public Curve[] Explode()
-        {
-            throw new NotImplementedException();
-        }
-    }
-
-    public class LinearDimension : AnnotationBase
-    {
-        public Point3d ExtensionLine1End { get { throw new NotImplementedException(); } }
-
-        public Point3d ExtensionLine2End { get { throw new NotImplementedException(); } }
-
-        public override bool IsValid { get { throw new NotImplementedException(); } }
-
-        public override BoundingBox GetBoundingBox(bool accurate)
-        {
-            throw new NotImplementedException();
-        }
-    }
-}
-
-namespace Rhino.Geometry.Collections
-{
-    public class BrepFaceList : IEnumerable<BrepFace>
-    {
-        private readonly List<BrepFace> faces;
-
-        internal BrepFaceList(IEnumerable<BrepFace> faces)
-        {
-            this.faces = new List<BrepFace>(faces);
-        }
-
-        public int Count { get { return faces.Count; } }
-
-        public BrepFace this[int index] { get { return faces[index]; } }
-
-        public IEnumerator<BrepFace> GetEnumerator()
-        {
-            return faces.GetEnumerator();
-        }
-
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
-        }
-    }
-
-    public class BrepEdgeList
-    {
-        private readonly List<BrepEdge> edges;
-
-        internal BrepEdgeList(IEnumerable<BrepEdge> edges)
-        {
-            this.edges = new List<BrepEdge>(edges);
-        }
-
-        public int Count { get { return edges.Count; } }
-
-        public BrepEdge this[int index] { get { return edges[index]; } }
     }
 }
