@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.Serialization;
+using CurveHelpers;
+using Rhino;
+using Rhino.Geometry;
+using RhinoNestKernel.Remap;
+using Xunit;
+
+namespace RhinoNestKernel.Tests
+{
+    public class RemapTests
+    {
+        public RemapTests()
+        {
+            RhinoDoc.ActiveDoc = RhinoDoc.CreateHeadless(null);
+        }
+
+        private static RhinoNestRemap BehindLicence()
+        {
+            return (RhinoNestRemap)FormatterServices.GetUninitializedObject(typeof(RhinoNestRemap));
+        }
+
+        [Fact]
+        public void RemapNeedsALicence()
+        {
+            Assert.Throws<LicenseException>(() => new RhinoNestRemap());
+            Assert.Throws<LicenseException>(() => BehindLicence().Compute());
+        }
+
+        [Fact]
+        public void SetObjectsTakesEachProfileAndKeepsFlipWhileTheCountHolds()
+        {
+            var remap = BehindLicence();
+            var box = Brep.CreateFromBox(new BoundingBox(0, 0, 0, 10, 20, 5));
+            remap.SetObjects(new List<GeometryBase> { box, ObjectTests.LMesh(), null });
+            ObjectTests.AssertBox(remap.InputCurves[0].GetBoundingBox(true), 0, 0, 10, 20);
+            Assert.Equal(3, AreaMassProperties.Compute(remap.InputCurves[1]).Area, 6);
+            Assert.Null(remap.InputCurves[2]);
+            Assert.Equal(new bool[3], remap.Flip);
+            remap.Flip[1] = true;
+            remap.SetObjects(new List<GeometryBase> { box, box, box });
+            Assert.Equal(new[] { false, true, false }, remap.Flip);
+            remap.SetObjects(new List<GeometryBase> { box });
+            Assert.Equal(new[] { false }, remap.Flip);
+        }
+
+        [Fact]
+        public void MinimalBoundingPlaneTurnsARotatedRectangleSquare()
+        {
+            var profile = ObjectTests.Rect(0, 0, 10, 4);
+            profile.Rotate(RhinoMath.ToRadians(30), Vector3d.ZAxis, Point3d.Origin);
+            var method = typeof(RhinoNestRemap).GetMethod("GetMinimalBoundingPlane", BindingFlags.NonPublic | BindingFlags.Static);
+            var plane = (Plane)method.Invoke(null, new object[] { profile, false });
+            // Compute turns the profile by the plane-to-plane transform from WorldXY to this plane.
+            profile.Transform(Transform.PlaneToPlane(Plane.WorldXY, plane));
+            var box = profile.GetBoundingBox(true);
+            Assert.Equal(10, box.Max.X - box.Min.X, 2);
+            Assert.Equal(4, box.Max.Y - box.Min.Y, 2);
+        }
+    }
+}
