@@ -8,6 +8,7 @@ using Rhino.Geometry;
 using RhinoNestKernel.Curves;
 using RhinoNestKernel.Nesting;
 using Xunit;
+using static RhinoNestKernel.Tests.CurveTestData;
 
 namespace RhinoNestKernel.Tests
 {
@@ -15,12 +16,7 @@ namespace RhinoNestKernel.Tests
     {
         public ObjectTests()
         {
-            RhinoDoc.ActiveDoc = RhinoDoc.CreateHeadless(null);
-        }
-
-        internal static Curve Rect(double x0, double y0, double x1, double y1, double z = 0)
-        {
-            return new PolylineCurve(new[] { new Point3d(x0, y0, z), new Point3d(x1, y0, z), new Point3d(x1, y1, z), new Point3d(x0, y1, z), new Point3d(x0, y0, z) });
+            NewDoc();
         }
 
         internal static Mesh LMesh()
@@ -28,34 +24,12 @@ namespace RhinoNestKernel.Tests
             return Mesh.CreateFromClosedPolyline(new Polyline(new[] { new Point3d(0, 0, 0), new Point3d(2, 0, 0), new Point3d(2, 1, 0), new Point3d(1, 1, 0), new Point3d(1, 2, 0), new Point3d(0, 2, 0), new Point3d(0, 0, 0) }));
         }
 
-        internal static Hatch HoledHatch()
-        {
-            return Hatch.Create(new[] { Rect(0, 0, 6, 6), Rect(2, 2, 4, 4) }, 0, 0, 1, 0.001)[0];
-        }
-
         internal static void AssertBox(BoundingBox box, double x0, double y0, double x1, double y1, double tolerance = 1e-6)
         {
-            Assert.Equal(new[] { x0, y0, x1, y1 }, new[] { box.Min.X, box.Min.Y, box.Max.X, box.Max.Y }, new Tolerance(tolerance));
-        }
-
-        internal class Tolerance : IEqualityComparer<double>
-        {
-            private readonly double tolerance;
-
-            public Tolerance(double tolerance)
-            {
-                this.tolerance = tolerance;
-            }
-
-            public bool Equals(double a, double b)
-            {
-                return Math.Abs(a - b) <= tolerance;
-            }
-
-            public int GetHashCode(double a)
-            {
-                return 0;
-            }
+            Assert.Equal(x0, box.Min.X, tolerance);
+            Assert.Equal(y0, box.Min.Y, tolerance);
+            Assert.Equal(x1, box.Max.X, tolerance);
+            Assert.Equal(y1, box.Max.Y, tolerance);
         }
 
         private static GeometryBase Make(string kind)
@@ -66,7 +40,7 @@ namespace RhinoNestKernel.Tests
                 case "extrusion": return Extrusion.Create(Rect(0, 0, 4, 3), 2, true);
                 case "surface": return new PlaneSurface(Plane.WorldXY, new Interval(0, 4), new Interval(0, 3));
                 case "mesh": return LMesh();
-                case "hatch": return HoledHatch();
+                case "hatch": return Hatch.Create(new[] { Rect(0, 0, 6, 6), Rect(2, 2, 4, 4) }, 0, 0, 1, 0.001)[0];
                 case "point": return new Point(new Point3d(5, 5, 0));
                 default: return new PointCloud(new[] { new Point3d(1, 1, 0) });
             }
@@ -131,7 +105,7 @@ namespace RhinoNestKernel.Tests
             // The largest planar face of the box is its 10 x 20 bottom.
             AssertBox(curves[0].GetBoundingBox(true), 0, 0, 10, 20);
             AssertBox(curves[1].GetBoundingBox(true), 0, 0, 4, 3);
-            Assert.Equal(3, AreaMassProperties.Compute(curves[2]).Area, 6);
+            Assert.Equal(3, Area(curves[2]), 6);
             AssertBox(curves[3].GetBoundingBox(true), 0, 0, 6, 6);
             var textBox = text.GetBoundingBox(true);
             AssertBox(curves[4].GetBoundingBox(true), textBox.Min.X, textBox.Min.Y, textBox.Max.X, textBox.Max.Y);
@@ -161,7 +135,7 @@ namespace RhinoNestKernel.Tests
             Assert.True(RhinoNestObject.RhinoNestObjectFromSurface(id, (Surface)Make("surface"), out var part));
             AssertBox(part.ExternalCurve.GetBoundingBox(true), 0, 0, 4, 3);
             Assert.True(RhinoNestObject.RhinoNestObjectFromMesh(id, LMesh(), out part));
-            Assert.Equal(3, AreaMassProperties.Compute(part.ExternalCurve).Area, 6);
+            Assert.Equal(3, Area(part.ExternalCurve), 6);
             Assert.True(RhinoNestObject.RhinoNestObjectFromBrep(id, (Brep)Make("box"), out part));
             AssertBox(part.ExternalCurve.GetBoundingBox(true), 0, 0, 10, 20);
             Assert.True(RhinoNestObject.RhinoNestObjectFromExtrusion(id, (Extrusion)Make("extrusion"), out part));
@@ -199,7 +173,7 @@ namespace RhinoNestKernel.Tests
             Assert.Equal(new[] { box, text, dot, hatch }, part.SubObjectsIds);
             AssertBox(part.ExternalCurve.GetBoundingBox(true), 0, 0, 10, 20);
         }
-    
+
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
@@ -208,7 +182,7 @@ namespace RhinoNestKernel.Tests
             var plane = new Plane(new Point3d(3, 4, 0), Vector3d.YAxis, -Vector3d.XAxis);
             Assert.True(CurveUtilities.TextToOutlineCurves("Hello", plane, 2, out var curves, singleStroke));
             Assert.True(CurveUtilities.UnionCurveBoundingBox(curves.ToArray(), true, out var box));
-            Assert.Equal(new Point3d(3, 4, 0), box.Center);
+            Near(new Point3d(3, 4, 0), box.Center);
             Assert.True(CurveUtilities.CreateTextEntity("Hello", plane, 2, out var text));
             box = text.GetBoundingBox(true);
             Assert.Equal(3, box.Center.X, 6);

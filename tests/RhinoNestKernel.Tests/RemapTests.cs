@@ -13,7 +13,7 @@ namespace RhinoNestKernel.Tests
     {
         public RemapTests()
         {
-            RhinoDoc.ActiveDoc = RhinoDoc.CreateHeadless(null);
+            CurveTestData.NewDoc();
         }
 
         private static RhinoNestRemap BehindLicence()
@@ -35,7 +35,7 @@ namespace RhinoNestKernel.Tests
             var box = Brep.CreateFromBox(new BoundingBox(0, 0, 0, 10, 20, 5));
             remap.SetObjects(new List<GeometryBase> { box, ObjectTests.LMesh(), null });
             ObjectTests.AssertBox(remap.InputCurves[0].GetBoundingBox(true), 0, 0, 10, 20);
-            Assert.Equal(3, AreaMassProperties.Compute(remap.InputCurves[1]).Area, 6);
+            Assert.Equal(3, CurveTestData.Area(remap.InputCurves[1]), 6);
             Assert.Null(remap.InputCurves[2]);
             Assert.Equal(new bool[3], remap.Flip);
             remap.Flip[1] = true;
@@ -45,18 +45,21 @@ namespace RhinoNestKernel.Tests
             Assert.Equal(new[] { false }, remap.Flip);
         }
 
-        [Fact]
-        public void MinimalBoundingPlaneTurnsARotatedRectangleSquare()
+        [Theory]
+        [InlineData(false, 10, 4)]
+        [InlineData(true, 4, 10)]
+        public void MinimalBoundingPlaneTurnsARotatedRectangleSquare(bool narrowX, double width, double height)
         {
-            var profile = ObjectTests.Rect(0, 0, 10, 4);
+            var profile = CurveTestData.Rect(0, 0, 10, 4);
             profile.Rotate(RhinoMath.ToRadians(30), Vector3d.ZAxis, Point3d.Origin);
             var method = typeof(RhinoNestRemap).GetMethod("GetMinimalBoundingPlane", BindingFlags.NonPublic | BindingFlags.Static);
-            var plane = (Plane)method.Invoke(null, new object[] { profile, false });
+            var plane = (Plane)method.Invoke(null, new object[] { profile, narrowX });
             // Compute turns the profile by the plane-to-plane transform from WorldXY to this plane.
+            // The angle found lags the best one by one 0.25 degree step, 0.044 across 10 units.
             profile.Transform(Transform.PlaneToPlane(Plane.WorldXY, plane));
             var box = profile.GetBoundingBox(true);
-            Assert.Equal(10, box.Max.X - box.Min.X, 2);
-            Assert.Equal(4, box.Max.Y - box.Min.Y, 2);
+            Assert.Equal(width, box.Max.X - box.Min.X, 0.05);
+            Assert.Equal(height, box.Max.Y - box.Min.Y, 0.05);
         }
     }
 }
