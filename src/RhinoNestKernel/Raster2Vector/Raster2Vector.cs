@@ -177,7 +177,7 @@ namespace RhinoNestKernel.Raster2Vector
             Vectorizer.UseCurveFitting = useCurveFitting;
             //载入图像，对图片进行预处理
             Bitmap = new Bitmap(imageFilePath);
-            // Cleaning runs at SmoothFactor scale, so point coordinates come back divided by it;
+            // Cleaning keeps the picture's pixel grid, so point coordinates come back in pixels;
             // each point is multiplied by factor here and every curve is then scaled by 1/factor,
             // which leaves it in pixel units. SmoothFactor must therefore be non-zero.
             pixelGrid = Vectorizer.Cleaning(Bitmap, smoothFactorValue);
