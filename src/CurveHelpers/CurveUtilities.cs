@@ -1056,7 +1056,7 @@ namespace CurveHelpers
                 }
                 pt = duplicate.PointAtStart;
             }
-            else if (startParameter > duplicate.Domain.Max)
+            else if (t + halfGap / 2.0 > duplicate.Domain.Max)
             {
                 if (t == duplicate.Domain.Max)
                 {

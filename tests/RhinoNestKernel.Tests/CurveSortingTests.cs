@@ -64,7 +64,7 @@ namespace RhinoNestKernel.Tests
             Assert.True(sorter.SortGroups());
             var part = Assert.Single(sorter.GroupObjects);
             Assert.True(part.IsGroup);
-            Assert.Equal(outline, part.SubObjectsIds[0]);
+            Assert.Equal(new[] { outline, hole, line }, part.SubObjectsIds);
             Assert.Equal(new[] { hole, line, outline }.OrderBy(g => g), sorter.UsedGuids.OrderBy(g => g));
         }
 

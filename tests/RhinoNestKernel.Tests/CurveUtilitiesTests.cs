@@ -57,6 +57,16 @@ namespace RhinoNestKernel.Tests
             Assert.Equal(new[] { 2.0, 38.0 }, pieces.Select(p => Math.Round(p.GetLength(), 6)));
         }
 
+        [Theory]
+        [InlineData(-5)]
+        [InlineData(105)]
+        public void GapAtAnEndOfAnOpenCurveIsCutShort(double x)
+        {
+            NewDoc();
+            Assert.True(CurveUtilities.SplitCurveAroundPoint(Poly(0, 0, 100, 0), new Point3d(x, 0, 0), 10, out Curve[] pieces));
+            Assert.Equal(new[] { 10.0, 90.0 }, pieces.Select(p => Math.Round(p.GetLength(), 6)));
+        }
+
         [Fact]
         public void OutlineIsOffsetToBothSides()
         {

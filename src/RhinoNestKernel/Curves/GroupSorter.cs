@@ -119,7 +119,6 @@ namespace RhinoNestKernel.Curves {
             }
 
             for (int n = 1; n < closedCurves.Count; n++) {
-                ids.Add(closedCurves[n].Item1);
                 UsedGuids.Add(closedCurves[n].Item1);
             }
 
