@@ -45,6 +45,11 @@ namespace RhinoNestKernel.Tests
             Assert.Equal(expected, sorter.Sort());
             if (expected == CheckCurvesResult.InvalidCurves)
                 Assert.Equal(new[] { ids[0] }, sorter.NonNestedCurves);
+        }
+
+        [Fact]
+        public void EmptyIdListIsRefused()
+        {
             Assert.Throws<ArgumentException>(() => new OrganizeCurves(new List<Guid>()));
         }
 
