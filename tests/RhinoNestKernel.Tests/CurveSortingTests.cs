@@ -45,6 +45,11 @@ namespace RhinoNestKernel.Tests
             Assert.Equal(expected, sorter.Sort());
             if (expected == CheckCurvesResult.InvalidCurves)
                 Assert.Equal(new[] { ids[0] }, sorter.NonNestedCurves);
+        }
+
+        [Fact]
+        public void EmptyIdListIsRefused()
+        {
             Assert.Throws<ArgumentException>(() => new OrganizeCurves(new List<Guid>()));
         }
 
@@ -64,7 +69,7 @@ namespace RhinoNestKernel.Tests
             Assert.True(sorter.SortGroups());
             var part = Assert.Single(sorter.GroupObjects);
             Assert.True(part.IsGroup);
-            Assert.Equal(outline, part.SubObjectsIds[0]);
+            Assert.Equal(new[] { outline, hole, line }, part.SubObjectsIds);
             Assert.Equal(new[] { hole, line, outline }.OrderBy(g => g), sorter.UsedGuids.OrderBy(g => g));
         }
 
