@@ -3,11 +3,12 @@
  * Built by gcc into libnestengine.so from src/RhinoNestKernel.csproj and loaded under Mono through
  * the dllmap in src/RhinoNestKernel.dll.config.
  *
- * It nests the parts' bounding boxes bottom-left on one sheet: the copies are taken by priority
- * (highest first), then by box area (largest first); each copy goes to the lowest free spot (the
- * leftmost for the MinX criterion) among the sheet's corner and the corners next to and above the
- * boxes already placed, in each orientation the part allows. Parts keep item_dist from each other
- * and sheet_dist from the sheet's edge. A copy that fits nowhere is not placed.
+ * It nests the parts' bounding boxes on one sheet, bottom-left: the copies are taken by priority
+ * (highest first), then by box area (largest first); each copy goes to the first free spot, in
+ * each orientation the part allows, taking spots column by column from the left for the MinX
+ * criterion and row by row from the bottom for the others. Spots lie on the sheet's usable sides
+ * and just past the right sides and tops of the boxes already placed. Parts keep item_dist from
+ * each other and sheet_dist from the sheet's edge. A copy that fits nowhere is not placed.
  */
 #include <math.h>
 #include <stdlib.h>
@@ -214,21 +215,68 @@ static int compare_copies(const void *a, const void *b)
     return p->part - q->part;
 }
 
-/* True when a w x h box at (x, y) lies inside the usable sheet and keeps item_dist from every
-   placed box. */
-static int fits(double x, double y, double w, double h, const box *area, const box *placed, int count)
+/* The placed box that a w x h box at (x, y) comes closer to than item_dist, or -1 when there is
+   none. */
+static int blocker(double x, double y, double w, double h, const box *placed, int count)
 {
     const double eps = 1e-6;
-    if (x < area->x0 - eps || y < area->y0 - eps || x + w > area->x1 + eps || y + h > area->y1 + eps)
-        return 0;
     for (int i = 0; i < count; i++)
     {
         const box *p = &placed[i];
         if (x + w + item_dist > p->x0 + eps && p->x1 + item_dist > x + eps &&
             y + h + item_dist > p->y0 + eps && p->y1 + item_dist > y + eps)
-            return 0;
+            return i;
     }
-    return 1;
+    return -1;
+}
+
+static int compare_doubles(const void *a, const void *b)
+{
+    double p = *(const double *)a, q = *(const double *)b;
+    return (p > q) - (p < q);
+}
+
+/* Sorts the values and drops repeats; returns how many are left. */
+static int sort_unique(double *values, int count)
+{
+    qsort(values, count, sizeof *values, compare_doubles);
+    int kept = 0;
+    for (int i = 0; i < count; i++)
+        if (kept == 0 || values[i] - values[kept - 1] > 1e-9)
+            values[kept++] = values[i];
+    return kept;
+}
+
+/* The first spot where a w x h box fits inside the usable sheet, in the criterion's order:
+   columns from the left, each from the bottom, for MinX (0); otherwise rows from the bottom,
+   each from the left. Spots pair a candidate abscissa (xs) with a candidate height (ys). */
+static int first_fit(const double *xs, int nx, const double *ys, int ny, double w, double h,
+                     const box *area, const box *placed, int count, double *fx, double *fy)
+{
+    const double eps = 1e-6;
+    int by_x = criterion == 0;
+    const double *outer = by_x ? xs : ys, *inner = by_x ? ys : xs;
+    int outer_count = by_x ? nx : ny, inner_count = by_x ? ny : nx;
+    double outer_end = by_x ? area->x1 - w : area->y1 - h, inner_end = by_x ? area->y1 - h : area->x1 - w;
+    for (int i = 0; i < outer_count && outer[i] <= outer_end + eps; i++)
+    {
+        for (int j = 0; j < inner_count && inner[j] <= inner_end + eps; j++)
+        {
+            double x = by_x ? outer[i] : inner[j], y = by_x ? inner[j] : outer[i];
+            int k = blocker(x, y, w, h, placed, count);
+            if (k < 0)
+            {
+                *fx = x;
+                *fy = y;
+                return 1;
+            }
+            /* The spots before the far side of the blocking box are blocked by it as well. */
+            double past = (by_x ? placed[k].y1 : placed[k].x1) + item_dist;
+            while (j + 1 < inner_count && inner[j + 1] < past - eps)
+                j++;
+        }
+    }
+    return 0;
 }
 
 /* Whether (x, y) is a better spot than (bx, by): lower then further left, or for the MinX
@@ -266,11 +314,12 @@ int allocation(ResultKernel *results, int *count, double precision, int timeout,
 
     copy_item *queue = malloc(total * sizeof *queue);
     box *placed = malloc(total * sizeof *placed);
-    double *xs = malloc((2 * total + 1) * sizeof *xs);
-    double *ys = malloc((2 * total + 1) * sizeof *ys);
-    if (!queue || !placed || !xs || !ys)
+    double *xs = malloc((total + 1) * sizeof *xs);
+    double *ys = malloc((total + 1) * sizeof *ys);
+    char *failed = calloc(part_count, 1);
+    if (!queue || !placed || !xs || !ys || !failed)
     {
-        free(queue); free(placed); free(xs); free(ys);
+        free(queue); free(placed); free(xs); free(ys); free(failed);
         crash_code = 1;
         return -1;
     }
@@ -294,46 +343,45 @@ int allocation(ResultKernel *results, int *count, double precision, int timeout,
     int status = 0;
     for (int q = 0; q < n && !stop_requested; q++)
     {
-        const part_data *part = &parts[queue[q].part];
-
-        /* Candidate spots: the usable sheet's corner and, for each placed box, the spots to its
-           right and above it, at every height/abscissa seen. */
-        int spots = 0;
-        xs[spots] = area.x0;
-        ys[spots++] = area.y0;
-        for (int i = 0; i < *count; i++)
-        {
-            xs[spots] = placed[i].x1 + item_dist;
-            ys[spots++] = placed[i].y0;
-            xs[spots] = placed[i].x0;
-            ys[spots++] = placed[i].y1 + item_dist;
-        }
-
-        double angles[2];
-        int angle_count = allowed_angles(part->record.Orientation, angles);
+        int index = queue[q].part;
+        const part_data *part = &parts[index];
         int found = 0;
         double best_x = 0, best_y = 0, best_angle = 0;
         box best_box = { 0, 0, 0, 0 };
-        for (int a = 0; a < angle_count; a++)
+
+        /* Placed boxes only ever take room, so a part that found none keeps finding none. */
+        if (!failed[index])
         {
-            box b = turned_box(part, angles[a]);
-            double w = b.x1 - b.x0, h = b.y1 - b.y0;
-            for (int i = 0; i < spots; i++)
-                for (int j = 0; j < spots; j++)
+            /* Candidate sides: the usable sheet's left and bottom, and item_dist past the right
+               side and the top of each placed box. */
+            int nx = 0, ny = 0;
+            xs[nx++] = area.x0;
+            ys[ny++] = area.y0;
+            for (int i = 0; i < *count; i++)
+            {
+                xs[nx++] = placed[i].x1 + item_dist;
+                ys[ny++] = placed[i].y1 + item_dist;
+            }
+            nx = sort_unique(xs, nx);
+            ny = sort_unique(ys, ny);
+
+            double angles[2];
+            int angle_count = allowed_angles(part->record.Orientation, angles);
+            for (int a = 0; a < angle_count; a++)
+            {
+                box b = turned_box(part, angles[a]);
+                double x, y;
+                if (first_fit(xs, nx, ys, ny, b.x1 - b.x0, b.y1 - b.y0, &area, placed, *count, &x, &y) &&
+                    (!found || better(x, y, best_x + best_box.x0, best_y + best_box.y0)))
                 {
-                    /* Pairing every abscissa with every height also finds the corners left open
-                       between two placed boxes. */
-                    double x = xs[i], y = ys[j];
-                    if ((!found || better(x, y, best_x + best_box.x0, best_y + best_box.y0)) &&
-                        fits(x, y, w, h, &area, placed, *count))
-                    {
-                        found = 1;
-                        best_angle = angles[a];
-                        best_box = b;
-                        best_x = x - b.x0;
-                        best_y = y - b.y0;
-                    }
+                    found = 1;
+                    best_angle = angles[a];
+                    best_box = b;
+                    best_x = x - b.x0;
+                    best_y = y - b.y0;
                 }
+            }
+            failed[index] = !found;
         }
 
         if (found)
@@ -344,10 +392,11 @@ int allocation(ResultKernel *results, int *count, double precision, int timeout,
             r->x = (float)best_x;
             r->y = (float)best_y;
             r->angle = (float)best_angle;
-            placed[*count].x0 = best_x + best_box.x0;
-            placed[*count].y0 = best_y + best_box.y0;
-            placed[*count].x1 = best_x + best_box.x1;
-            placed[*count].y1 = best_y + best_box.y1;
+            /* The box where the caller's float offsets put the part. */
+            placed[*count].x0 = r->x + best_box.x0;
+            placed[*count].y0 = r->y + best_box.y0;
+            placed[*count].x1 = r->x + best_box.x1;
+            placed[*count].y1 = r->y + best_box.y1;
             (*count)++;
         }
 
@@ -364,5 +413,6 @@ int allocation(ResultKernel *results, int *count, double precision, int timeout,
     free(placed);
     free(xs);
     free(ys);
+    free(failed);
     return status;
 }
