@@ -41,7 +41,7 @@ namespace RhinoNestKernel.Tests
                 var moved = doc.Objects.Find(ids[0]);
                 Assert.Equal(Placed(copy).Min, moved.Geometry.GetBoundingBox(true).Min);
                 // A group part's copy gets a group of its own holding both moved objects.
-                Assert.Equal(copy.Key.IsGroup ? 2 : 0, moved.GroupCount == 0 ? 0 : doc.Groups.GroupObjectCount(moved.Attributes.GetGroupList()[0]));
+                Assert.Equal(copy.Key.IsGroup ? 2 : 0, moved.Attributes.GetGroupList().Sum(g => doc.Groups.GroupObjectCount(g)));
             }
             var outline = parts[1].ExternalCurve.GetBoundingBox(true);
             var mesh = parts[1].MeshToPreview.GetBoundingBox(true);

@@ -123,13 +123,11 @@ namespace RhinoNestKernel.Tests
             Assert.Equal(6, boxes.Count);
             Assert.All(parts, p => Assert.Equal(0, p.Parameters.RemainingCopies));
             Assert.All(result.NestedObjects.Keys, o => Assert.Equal(1, o.Parameters.Copies));
-            foreach (var box in boxes)
+            for (int i = 0; i < boxes.Count; i++)
             {
-                Assert.InRange(box.Min.X, 15 - 1e-3, 255 + 1e-3);
-                Assert.InRange(box.Max.X, 15 - 1e-3, 255 + 1e-3);
-                Assert.InRange(box.Min.Y, 15 - 1e-3, 105 + 1e-3);
-                Assert.InRange(box.Max.Y, 15 - 1e-3, 105 + 1e-3);
-                foreach (var other in boxes.Where(b => !b.Equals(box)))
+                var box = boxes[i];
+                Assert.True(box.Min.X >= 15 - 1e-3 && box.Max.X <= 255 + 1e-3 && box.Min.Y >= 15 - 1e-3 && box.Max.Y <= 105 + 1e-3);
+                foreach (var other in boxes.Skip(i + 1))
                 {
                     Assert.True(box.Max.X + 2 <= other.Min.X + 1e-3 || other.Max.X + 2 <= box.Min.X + 1e-3
                         || box.Max.Y + 2 <= other.Min.Y + 1e-3 || other.Max.Y + 2 <= box.Min.Y + 1e-3);
