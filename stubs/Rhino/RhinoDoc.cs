@@ -113,12 +113,6 @@ namespace Rhino.DocObjects
 
         internal bool Selected { get; set; }
 
-        /// <summary>2 when the object is selected, 0 when it is not.</summary>
-        public int IsSelected(bool checkSubObjects)
-        {
-            return Selected ? 2 : 0;
-        }
-
         /// <summary>Surfaces, polysurfaces, extrusions and meshes can be meshed.</summary>
         public bool IsMeshable(MeshType meshType)
         {
@@ -206,11 +200,6 @@ namespace Rhino.DocObjects.Tables
         public RhinoObject[] FindByGroup(int groupIndex)
         {
             return objects.Where(o => o.Attributes.GetGroupList().Contains(groupIndex)).ToArray();
-        }
-
-        public bool Delete(Guid objectId, bool quiet)
-        {
-            return objects.RemoveAll(o => o.Id == objectId) > 0;
         }
 
         /// <summary>Transforms a copy of the object, or the object itself when deleteOriginal is set,

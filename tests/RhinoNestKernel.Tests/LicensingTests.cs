@@ -127,9 +127,13 @@ namespace RhinoNestKernel.Tests
                 Assert.Equal("AB", LicenseGate.Checker.LicenseKey);
                 Assert.True(Field<RadioButton>(dialog, "productKeyRadio").Checked);
 
+                // The refused key is not reported invalid, so activation stores the keys without
+                // asking the server, and the next check refuses again: no message box is shown.
                 Call(dialog, "OnActivateClicked", null, System.EventArgs.Empty);
-                while (Field<System.ComponentModel.BackgroundWorker>(dialog, "activationWorker") != null)
+                var deadline = System.DateTime.Now.AddSeconds(30);
+                while (Field<System.ComponentModel.BackgroundWorker>(dialog, "activationWorker") != null && System.DateTime.Now < deadline)
                     Application.DoEvents();
+                Assert.Null(Field<System.ComponentModel.BackgroundWorker>(dialog, "activationWorker"));
                 Assert.False(LicenseGate.Checker.HasValidLicense());
                 Assert.False(LicenseGate.IsLicensed);
             }

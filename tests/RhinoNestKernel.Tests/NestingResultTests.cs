@@ -15,7 +15,7 @@ namespace RhinoNestKernel.Tests
         [Fact]
         public void ResultsGiveTheSheetFiguresAndMoveTheCopiesInTheDocument()
         {
-            var doc = NewDoc();
+            var doc = CurveTestData.NewDoc();
             var parts = new List<RhinoNestObject> { Part(doc, 40, 20, 2), Part(doc, 30, 30, 1) };
             // The first part is a group: its outline and a line inside it.
             parts[0].SubObjectsIds.Add(doc.Objects.Add(new LineCurve(new Point3d(15, 25, 0), new Point3d(30, 25, 0))));
@@ -51,7 +51,7 @@ namespace RhinoNestKernel.Tests
         [Fact]
         public void SheetPreviewDrawsThePlacedOutlinesAndTheTexts()
         {
-            var doc = NewDoc();
+            var doc = CurveTestData.NewDoc();
             var sheet = new RhinoNestSheet(200, 100);
             var parameters = new RhinoNestNestingParameters { DistanceItemToItem = 10, DistanceItemToSheet = 10 };
             var result = Nest(new List<RhinoNestObject> { Part(doc, 60, 80, 2) }, sheet, parameters);

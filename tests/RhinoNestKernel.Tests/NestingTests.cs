@@ -16,11 +16,6 @@ namespace RhinoNestKernel.Tests
     {
         private const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
-        internal static RhinoDoc NewDoc()
-        {
-            return RhinoDoc.ActiveDoc = RhinoDoc.CreateHeadless(null);
-        }
-
         /// <summary>A w x h rectangle drawn in the document at (10, 20), as a part.</summary>
         internal static RhinoNestObject Part(RhinoDoc doc, double w, double h, int copies, ObjectOrientation orientation = ObjectOrientation.Fixed)
         {
@@ -35,7 +30,11 @@ namespace RhinoNestKernel.Tests
         internal static RhinoNestResult Nest(List<RhinoNestObject> parts, RhinoNestSheet sheet, RhinoNestNestingParameters parameters)
         {
             var nesting = Prepare(new RhinoNestNesting(parts, sheet, parameters));
-            typeof(RhinoNestNesting).GetMethod("m_BackgroundWorker_DoWork", Private).Invoke(nesting, new object[] { null, null });
+            // On a thread of its own, so that a fault that ends in Nest's message box fails the
+            // test instead of hanging it.
+            var work = new Thread(() => typeof(RhinoNestNesting).GetMethod("m_BackgroundWorker_DoWork", Private).Invoke(nesting, new object[] { null, null })) { IsBackground = true };
+            work.Start();
+            Assert.True(work.Join(TimeSpan.FromSeconds(60)), "the nesting work did not end");
             return new RhinoNestResult(parts, Variants(nesting));
         }
 
@@ -73,7 +72,7 @@ namespace RhinoNestKernel.Tests
         [Fact]
         public void StartNestingRunsTheEngineOnTheWorkerAndStopsWhenAHandlerCancels()
         {
-            var doc = NewDoc();
+            var doc = CurveTestData.NewDoc();
             var nesting = Prepare(new RhinoNestNesting(new[] { Part(doc, 40, 20, 3) }, new RhinoNestSheet(200, 100), new RhinoNestNestingParameters()));
             var worker = (BackgroundWorker)typeof(RhinoNestNesting).GetField("m_BackgroundWorker", Private).GetValue(nesting);
             // The completion handler checks the licence and shows the refusal in a message box.
@@ -112,7 +111,7 @@ namespace RhinoNestKernel.Tests
         [Fact]
         public void CopiesLandInsideTheSheetApartFromEachOther()
         {
-            var doc = NewDoc();
+            var doc = CurveTestData.NewDoc();
             // The third part only fits turned by 90 degrees.
             var parts = new List<RhinoNestObject> { Part(doc, 60, 40, 2), Part(doc, 40, 40, 2), Part(doc, 20, 95, 2, ObjectOrientation.Angle90) };
             var parameters = new RhinoNestNestingParameters { DistanceItemToItem = 2, DistanceItemToSheet = 5 };
@@ -141,7 +140,7 @@ namespace RhinoNestKernel.Tests
         [InlineData(ObjectOrientation.Angle90, 300, 300, 0)]
         public void APartIsPlacedOnlyWhereItFits(ObjectOrientation orientation, double w, double h, int placed)
         {
-            var doc = NewDoc();
+            var doc = CurveTestData.NewDoc();
             var parts = new List<RhinoNestObject> { Part(doc, w, h, 1, orientation) };
 
             var result = Nest(parts, new RhinoNestSheet(200, 100), new RhinoNestNestingParameters());
@@ -157,7 +156,7 @@ namespace RhinoNestKernel.Tests
         [Fact]
         public void NoRemainingCopiesGiveAnEmptyResult()
         {
-            var doc = NewDoc();
+            var doc = CurveTestData.NewDoc();
             var parts = new List<RhinoNestObject> { Part(doc, 40, 20, 0) };
             // DoWork leaves no variants when there is nothing to nest (Nest throws and fails).
             var result = new RhinoNestResult(parts, new ResultKernel[0]);

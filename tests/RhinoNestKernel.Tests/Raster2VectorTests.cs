@@ -44,6 +44,8 @@ namespace RhinoNestKernel.Tests
             Assert.Equal(-12.7, box.Min.Y, 6);
             Assert.Equal(25.4, box.Max.X, 6);
             Assert.Equal(12.7, box.Max.Y, 6);
+            File.Delete(file);
+            if (!fromFile) File.Delete(r2v.ImageFile);
         }
     }
 }

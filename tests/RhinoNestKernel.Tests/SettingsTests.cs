@@ -139,10 +139,18 @@ namespace RhinoNestKernel.Tests
         [InlineData(1033, null, "_-RunRhinoScript \"=GetCutFromScript()\"")]
         public void ScriptRunnerBuildsTheCommandForTheHostLanguage(int language, string input, string command)
         {
+            int before = AppearanceSettings.LanguageIdentifier;
             AppearanceSettings.LanguageIdentifier = language;
             RhinoApp.ClearCommandHistoryWindow();
-            Assert.True(LocalizedScriptRunner.RunLocalizedScript(input));
-            Assert.Equal(command + Environment.NewLine, RhinoApp.CommandHistoryWindowText);
+            try
+            {
+                Assert.True(LocalizedScriptRunner.RunLocalizedScript(input));
+                Assert.Equal(command + Environment.NewLine, RhinoApp.CommandHistoryWindowText);
+            }
+            finally
+            {
+                AppearanceSettings.LanguageIdentifier = before;
+            }
         }
 
         [Fact]

@@ -20,10 +20,6 @@ namespace Rhino.Geometry
         {
         }
 
-        public MeshVertexList Vertices { get { return new MeshVertexList(this); } }
-
-        public MeshFaceList Faces { get { return new MeshFaceList(this); } }
-
         public override ObjectType ObjectType { get { return ObjectType.Mesh; } }
 
         /// <summary>At least one face, every index names a vertex and no face repeats a corner.</summary>
@@ -217,54 +213,5 @@ namespace Rhino.Geometry
     public class MeshingParameters
     {
         public static MeshingParameters Smooth { get { return new MeshingParameters(); } }
-    }
-}
-
-namespace Rhino.Geometry.Collections
-{
-    public class MeshVertexList
-    {
-        private readonly Mesh mesh;
-
-        internal MeshVertexList(Mesh mesh)
-        {
-            this.mesh = mesh;
-        }
-
-        public int Count { get { return mesh.vertices.Count; } }
-
-        public int Add(double x, double y, double z)
-        {
-            mesh.vertices.Add(new Point3d(x, y, z));
-            return mesh.vertices.Count - 1;
-        }
-
-        public Point3d[] ToPoint3dArray()
-        {
-            return mesh.vertices.ToArray();
-        }
-    }
-
-    public class MeshFaceList
-    {
-        private readonly Mesh mesh;
-
-        internal MeshFaceList(Mesh mesh)
-        {
-            this.mesh = mesh;
-        }
-
-        public int Count { get { return mesh.faces.Count; } }
-
-        public int AddFace(int vertex1, int vertex2, int vertex3)
-        {
-            return AddFace(vertex1, vertex2, vertex3, vertex3);
-        }
-
-        public int AddFace(int vertex1, int vertex2, int vertex3, int vertex4)
-        {
-            mesh.faces.Add(new[] { vertex1, vertex2, vertex3, vertex4 });
-            return mesh.faces.Count - 1;
-        }
     }
 }

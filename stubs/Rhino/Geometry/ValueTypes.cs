@@ -430,18 +430,6 @@ namespace Rhino.Geometry
             }
         }
 
-        public bool IsIdentity
-        {
-            get
-            {
-                for (int r = 0; r < 4; r++)
-                    for (int c = 0; c < 4; c++)
-                        if (this[r, c] != (r == c ? 1 : 0))
-                            return false;
-                return true;
-            }
-        }
-
         public static Transform Translation(Vector3d motion)
         {
             var t = Identity;
@@ -449,11 +437,6 @@ namespace Rhino.Geometry
             t[1, 3] = motion.Y;
             t[2, 3] = motion.Z;
             return t;
-        }
-
-        public static Transform Translation(double dx, double dy, double dz)
-        {
-            return Translation(new Vector3d(dx, dy, dz));
         }
 
         public static Transform Rotation(double angleRadians, Vector3d rotationAxis, Point3d rotationCenter)
