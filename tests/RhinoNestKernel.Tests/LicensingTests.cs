@@ -22,6 +22,16 @@ namespace RhinoNestKernel.Tests
             return owner.GetType().GetMethod(name, Private).Invoke(owner, args);
         }
 
+        private static void FillContact(LicenseManager manager, string key)
+        {
+            manager.UserName = "Ada";
+            manager.Company = "Looms";
+            manager.Email = "ada@looms.example";
+            manager.Address = "555-0100";
+            manager.Phone = "S3874";
+            manager.LicenseKey = key;
+        }
+
         [Fact]
         public void LicenceGateRefusesAndReportsItsStatus()
         {
@@ -61,13 +71,7 @@ namespace RhinoNestKernel.Tests
         [Fact]
         public void ManagerKeepsContactFieldsAndTheProtectedKeyInTheRegistry()
         {
-            var manager = new LicenseManager();
-            manager.UserName = "Ada";
-            manager.Company = "Looms";
-            manager.Email = "ada@looms.example";
-            manager.Address = "555-0100";
-            manager.Phone = "S3874";
-            manager.LicenseKey = "KEY-123";
+            FillContact(new LicenseManager(), "KEY-123");
             string stored = RegistryStore.GetUserRegistryValue(StringResources.ReadString(3826));
             Assert.NotEqual("KEY-123", stored);
             Assert.Equal("KEY-123", KeyProtector.Decrypt(stored));
@@ -145,12 +149,7 @@ namespace RhinoNestKernel.Tests
             using (var dialog = new LicenseSetupDlg())
             {
                 var checker = LicenseGate.Checker;
-                checker.LicenseKey = "AB";
-                checker.UserName = "Ada";
-                checker.Company = "Looms";
-                checker.Email = "ada@looms.example";
-                checker.Address = "555-0100";
-                checker.Phone = "S3874";
+                FillContact(checker, "AB");
                 string request = (string)Call(dialog, "BuildActivationRequest");
                 string template = StringResources.ReadString(11422);
                 Assert.StartsWith(string.Format(template, '?', StringResources.ReadString(11343), "AB"), request);
