@@ -38,8 +38,7 @@ namespace Rhino.Geometry
         {
             tessellation.Transform(xform);
             foreach (var piece in boundary)
-                for (int i = 0; i < piece.Count; i++)
-                    piece[i] = xform * piece[i];
+                xform.Apply(piece);
             return true;
         }
 

@@ -39,8 +39,7 @@ namespace Rhino.Geometry
 
         public override bool Transform(Transform xform)
         {
-            for (int i = 0; i < vertices.Count; i++)
-                vertices[i] = xform * vertices[i];
+            xform.Apply(vertices);
             return true;
         }
 

@@ -85,8 +85,7 @@ namespace Rhino.Geometry
 
         public override bool Transform(Transform xform)
         {
-            for (int i = 0; i < points.Count; i++)
-                points[i] = xform * points[i];
+            xform.Apply(points);
             return true;
         }
 

@@ -516,6 +516,13 @@ namespace Rhino.Geometry
             return Translation(new Vector3d(plane1.Origin)) * fromLocal * toLocal * Translation(-new Vector3d(plane0.Origin));
         }
 
+        /// <summary>Transforms each of the points in place.</summary>
+        internal void Apply(IList<Point3d> points)
+        {
+            for (int i = 0; i < points.Count; i++)
+                points[i] = this * points[i];
+        }
+
         public static Transform operator *(Transform a, Transform b)
         {
             var r = new Transform();
