@@ -59,13 +59,13 @@ namespace CurveHelpers {
                     if (intersections.Count > 1) {
 
                         var union = Curve.CreateBooleanUnion(new Curve[] { curve, other });
-                        // An empty union leaves the curve as it was, but it still counts as merged
-                        // and gets another pass.
+                        // An empty union leaves both curves as they were.
                         if (union.Length != 0) {
                             curve = union[0];
+                            merged = true;
+                        } else {
+                            remaining.Push(other);
                         }
-
-                        merged = true;
 
                     } else {
                         remaining.Push(other);

@@ -302,7 +302,7 @@ namespace CurveHelpers
         }
 
         /// <summary>
-        /// A dimension becomes the curves of an empty text entity set on the dimension's plane,
+        /// A dimension becomes the curves of its displayed text set on the dimension's plane,
         /// plus a line between the two extension-line ends. If the text explodes to nothing, the
         /// line is not added either.
         /// </summary>
@@ -313,8 +313,8 @@ namespace CurveHelpers
             {
                 return false;
             }
-            // No Text is assigned, so nothing of the dimension's own value text is carried over.
             TextEntity textEntity = new TextEntity();
+            textEntity.Text = dimension.PlainText;
             textEntity.Plane = new Plane(dimension.Plane);
             textEntity.TextHeight = dimension.TextHeight;
             if (TextToCurves(textEntity, out curves))
@@ -1489,15 +1489,18 @@ namespace CurveHelpers
                                     points.Add(item);
                                 }
                                 // A point with a flag is handled as a line if it arrives second,
-                                // or as the end of a Bezier if it completes four. Closing segments
-                                // back to the figure start are never added, and the start point is
-                                // stored but not used.
+                                // or as the end of a Bezier if it completes four. A close-figure
+                                // flag adds the line back to the figure start.
                                 if (points.Count == 2)
                                 {
                                     LineCurve line = new LineCurve(points[0], points[1]);
                                     segments.Add(line);
                                     points.Clear();
                                     points.Add(item);
+                                }
+                                if ((pathType & 0x80) != 0 && item != startPoint)
+                                {
+                                    segments.Add(new LineCurve(item, startPoint));
                                 }
                             }
                             else

@@ -127,7 +127,7 @@ namespace RhinoNestKernel.Tests
         }
 
         [Fact]
-        public void CornerTouchKeepsOutlinesApartAndSmallGapsAreClosed()
+        public void CornerTouchOrNoUnionKeepsCurvesApartAndSmallGapsAreClosed()
         {
             NewDoc();
             var merger = new CurveMerger(new[] { Rect(0, 0, 10, 10), Rect(10, 10, 20, 20), Poly(30, 0, 40, 0, 40, 10, 30, 0.005) });
@@ -135,6 +135,12 @@ namespace RhinoNestKernel.Tests
 
             Assert.Equal(3, merger.MergedCurves.Count);
             Assert.All(merger.MergedCurves, c => Assert.True(c.IsClosed));
+
+            // A line crossing an outline twice gives no union: both stay.
+            merger = new CurveMerger(new[] { Rect(0, 0, 100, 50), Poly(50, -10, 50, 60) });
+            merger.MergeCurves();
+            Assert.Equal(new[] { false, true }, merger.MergedCurves.Select(c => c.IsClosed).OrderBy(c => c));
+            Assert.Equal(5000, Area(merger.MergedCurves.Single(c => c.IsClosed)), 6);
         }
     }
 }

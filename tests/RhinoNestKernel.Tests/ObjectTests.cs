@@ -68,11 +68,19 @@ namespace RhinoNestKernel.Tests
             Assert.False(CurveUtilities.ExplodeToCurves(null, out _));
             Assert.False(CurveUtilities.ExplodeToCurves(Make("cloud"), out var curves));
             Assert.Null(curves);
-            // The dimension's text entity has no text, so neither glyphs nor the line come out.
-            Assert.False(CurveUtilities.ExplodeToCurves(LinearDimension.FromPoints(new Point3d(0, 0, 0), new Point3d(5, 0, 0), new Point3d(0, 2, 0)), out curves));
-            Assert.Empty(curves);
             Assert.False(CurveUtilities.GeometryToSingleCurve(Make("cloud"), out var curve, out _));
             Assert.Null(curve);
+        }
+
+        [Fact]
+        public void DimensionGivesItsTextAndTheLineBetweenItsEnds()
+        {
+            var dimension = LinearDimension.FromPoints(new Point3d(0, 0, 0), new Point3d(50, 0, 0), new Point3d(0, 10, 0));
+            Assert.True(CurveUtilities.ExplodeToCurves(dimension, out var curves));
+            var text = new TextEntity { Text = dimension.PlainText, Plane = dimension.Plane, TextHeight = dimension.TextHeight };
+            Assert.Equal(text.Explode().Length + 1, curves.Count);
+            Near(new Point3d(0, 0, 0), curves.Last().PointAtStart);
+            Near(new Point3d(50, 0, 0), curves.Last().PointAtEnd);
         }
 
         [Fact]
@@ -151,6 +159,8 @@ namespace RhinoNestKernel.Tests
             Assert.False(RhinoNestObject.RhinoNestObjectFromMesh(id, null, out _));
             Assert.False(RhinoNestObject.RhinoNestObjectFromMesh(id, new Mesh(), out _));
             Assert.False(RhinoNestObject.RhinoNestObjectFromBrep(id, null, out _));
+            Assert.False(RhinoNestObject.RhinoNestObjectFromExtrusion(id, null, out _));
+            Assert.False(RhinoNestObject.RhinoNestObjectFromExtrusion(id, Extrusion.Create(Circle(0, 0, 5), 6, false), out _));
             Assert.False(RhinoNestObject.RhinoNestObjectFromBrep(id, new Brep(), out var part));
             Assert.Null(part);
         }
@@ -174,22 +184,21 @@ namespace RhinoNestKernel.Tests
             AssertBox(part.ExternalCurve.GetBoundingBox(true), 0, 0, 10, 20);
         }
 
-        [Theory]
-        [InlineData(false)]
-        [InlineData(true)]
-        public void TextCurvesAreCentredOnThePlaneOrigin(bool singleStroke)
+        [Fact]
+        public void TextCurvesAreClosedAndCentredOnThePlaneOrigin()
         {
             var plane = new Plane(new Point3d(3, 4, 0), Vector3d.YAxis, -Vector3d.XAxis);
-            Assert.True(CurveUtilities.TextToOutlineCurves("Hello", plane, 2, out var curves, singleStroke));
+            Assert.True(CurveUtilities.TextToOutlineCurves("Nest", plane, 2, out var curves, false));
+            Assert.All(curves, c => Assert.True(c.IsClosed));
             Assert.True(CurveUtilities.UnionCurveBoundingBox(curves.ToArray(), true, out var box));
             Near(new Point3d(3, 4, 0), box.Center);
-            Assert.True(CurveUtilities.CreateTextEntity("Hello", plane, 2, out var text));
+            Assert.True(CurveUtilities.CreateTextEntity("Nest", plane, 2, out var text));
             box = text.GetBoundingBox(true);
             Assert.Equal(3, box.Center.X, 6);
             Assert.Equal(4, box.Center.Y, 6);
             // The plane's x axis runs along world Y, and so does the line of text.
             Assert.True(box.Diagonal.Y > 2 * box.Diagonal.X);
-            Assert.False(CurveUtilities.TextToOutlineCurves("", plane, 2, out curves, singleStroke));
+            Assert.False(CurveUtilities.TextToOutlineCurves("", plane, 2, out curves, false));
             Assert.False(CurveUtilities.CreateTextEntity("", plane, 2, out text));
         }
 

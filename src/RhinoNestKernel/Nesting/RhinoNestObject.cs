@@ -250,13 +250,14 @@ namespace RhinoNestKernel.Nesting
 
             return rhinoNestObject.IsValid();
         }
-        /// <summary>
-        /// Unlike the surface, mesh and brep versions, this one does not check its input or the
-        /// conversion result first. It relies on IsValid alone.
-        /// </summary>
         public static bool RhinoNestObjectFromExtrusion(Guid id, Extrusion extrusion, out RhinoNestObject rhinoNestObject)
         {
+            rhinoNestObject = null;
+
+            if (extrusion == null) return false;
+            if (!extrusion.IsValid) return false;
             CurveUtilities.ExtrusionToSingleCurve(extrusion, out Curve curve);
+            if (curve == null) return false;
 
             List<Polyline> polylines =
             CurveUtilities.CurvesToPolylines(new List<Curve> { curve });

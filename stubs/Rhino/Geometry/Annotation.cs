@@ -1,10 +1,11 @@
 // Stand-in for the CAD host's API: hatches, text dots and annotations (text and linear
-// dimensions). Text is drawn with the system's sans-serif family through GraphicsPath; its
-// TextHeight is the font's em size.
+// dimensions, whose text is the measured distance). Text is drawn with the system's sans-serif
+// family through GraphicsPath; its TextHeight is the font's em size.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Globalization;
 using System.Linq;
 using Rhino.DocObjects;
 
@@ -185,6 +186,12 @@ namespace Rhino.Geometry
         public Point3d ExtensionLine2End { get; private set; }
 
         public Point3d DimensionLinePoint { get; private set; }
+
+        /// <summary>The displayed text: the measured distance to two decimals.</summary>
+        public string PlainText
+        {
+            get { return ExtensionLine1End.DistanceTo(ExtensionLine2End).ToString("F2", CultureInfo.InvariantCulture); }
+        }
 
         public override bool IsValid
         {
