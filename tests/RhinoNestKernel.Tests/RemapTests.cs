@@ -46,20 +46,19 @@ namespace RhinoNestKernel.Tests
         }
 
         [Theory]
-        [InlineData(false, 10, 4)]
-        [InlineData(true, 4, 10)]
+        [InlineData(false, 12, 5)]
+        [InlineData(true, 5, 12)]
         public void MinimalBoundingPlaneTurnsARotatedRectangleSquare(bool narrowX, double width, double height)
         {
-            var profile = CurveTestData.Rect(0, 0, 10, 4);
-            profile.Rotate(RhinoMath.ToRadians(30), Vector3d.ZAxis, Point3d.Origin);
+            var profile = CurveTestData.Rect(0, 0, 12, 5);
+            profile.Rotate(RhinoMath.ToRadians(37), Vector3d.ZAxis, Point3d.Origin);
             var method = typeof(RhinoNestRemap).GetMethod("GetMinimalBoundingPlane", BindingFlags.NonPublic | BindingFlags.Static);
             var plane = (Plane)method.Invoke(null, new object[] { profile, narrowX });
             // Compute turns the profile by the plane-to-plane transform from WorldXY to this plane.
-            // The angle found lags the best one by one 0.25 degree step, 0.044 across 10 units.
             profile.Transform(Transform.PlaneToPlane(Plane.WorldXY, plane));
             var box = profile.GetBoundingBox(true);
-            Assert.Equal(width, box.Max.X - box.Min.X, 0.05);
-            Assert.Equal(height, box.Max.Y - box.Min.Y, 0.05);
+            Assert.Equal(width, box.Max.X - box.Min.X, 6);
+            Assert.Equal(height, box.Max.Y - box.Min.Y, 6);
         }
     }
 }

@@ -197,6 +197,7 @@ namespace RhinoNestKernel.Remap
                 Transform xformZ = Transform.Translation(Vector3d.ZAxis * (m_negativeZ ? -bb.Max.Z : -bb.Min.Z));
                 bool RetVal = outputObject.Transform(xformZ);
                 bb.Transform(xformZ);
+                totalTransform = xformZ * totalTransform;
                 if (Flip[i])
                 {
                     // A half turn about X through the box centre keeps the piece on the same X
@@ -205,7 +206,7 @@ namespace RhinoNestKernel.Remap
                     bool flippedOk = outputObject.Transform(xFormFlip);
                     // The flip is prepended after the Z drop so the stored transform reproduces
                     // the flipped object from the input geometry.
-                    totalTransform = xFormFlip * xformZ * shiftXform * boundingBoxXform * xform2 * xform1;
+                    totalTransform = xFormFlip * totalTransform;
                 }
 
                 OutPutTransforms.Add(totalTransform);
@@ -258,8 +259,7 @@ namespace RhinoNestKernel.Remap
             double min = Double.MaxValue;
             double minAngle = 0;
             Point3d centroid = profile.GetBoundingBox(false).Center;
-            // The profile is turned in 0.25 degree steps a full circle, 1440 steps; the recorded
-            // angle lags the actual rotation by one step.
+            // The profile is turned in 0.25 degree steps a full circle, 1440 steps.
             for (; angle < 2 * Math.PI; angle += RhinoMath.ToRadians(0.25))
             {
                 bool rotOK = profile.Rotate(RhinoMath.ToRadians(0.25), Plane.WorldXY.Normal, centroid);
@@ -268,7 +268,7 @@ namespace RhinoNestKernel.Remap
                 if (length < min)
                 {
                     min = length;
-                    minAngle = angle;
+                    minAngle = angle + RhinoMath.ToRadians(0.25);
                 }
             }
             Plane minorPlane = new Plane(centroid, Vector3d.XAxis, Vector3d.YAxis);
