@@ -25,7 +25,7 @@ namespace CurveHelpers
 
         internal static bool CheckLicense()
         {
-            return manager.IsConfigured;
+            return Checker.IsConfigured;
         }
 
         internal static LicenseManager Checker
@@ -67,7 +67,7 @@ namespace CurveHelpers
 
         internal static Alignment GetLicenseStatus()
         {
-            if (manager.HasFeature1())
+            if (Checker.HasFeature1())
             {
                 return Alignment.Start;
             }

@@ -35,8 +35,12 @@ namespace RhinoNestKernel.Tests
         [Fact]
         public void LicenceGateRefusesAndReportsItsStatus()
         {
-            Assert.False(LicenseGate.IsLicensed);
+            var manager = typeof(LicenseGate).GetField("manager", BindingFlags.Static | BindingFlags.NonPublic);
+            manager.SetValue(null, null);
             Assert.Equal(Alignment.Spread, LicenseGate.GetLicenseStatus());
+            manager.SetValue(null, null);
+            Assert.False(LicenseGate.CheckLicense());
+            Assert.False(LicenseGate.IsLicensed);
             Assert.False(LicenseGate.Checker.IsEvaluationMode());
             Assert.False(LicenseGate.Checker.IsInvalidLicense());
         }
@@ -113,6 +117,13 @@ namespace RhinoNestKernel.Tests
                 countries.SelectedIndex = 3;
                 Assert.True(activation.Visible);
                 Assert.Equal(CurveHelpers.LicenseManager.FromDisplayText(countries.Text), LicenseGate.Checker.Phone);
+                using (var reopened = new LicenseSetupDlg())
+                {
+                    // Filled as a reopened dialog is once a licence is on record.
+                    reopened.Show();
+                    Call(reopened, "LoadFieldValues");
+                    Assert.Equal(3, Field<ComboBoxEx>(reopened, "countryCombo").SelectedIndex);
+                }
 
                 Field<TextBoxX>(dialog, "companyBox").Text = string.Empty;
                 Assert.True(contact.Visible);

@@ -231,7 +231,7 @@ namespace RhinoNestKernel.Licensing
                 int index = 0;
                 for (int i = 0; i < countryCombo.Items.Count; i++)
                 {
-                    if (CurveHelpers.LicenseManager.FromDisplayText(countryCombo.Items[i].ToString()) == savedCountry)
+                    if (CurveHelpers.LicenseManager.FromDisplayText(countryCombo.Items[i].ToString()) == LicenseGate.Checker.Phone)
                     {
                         index = i;
                         break;
