@@ -81,10 +81,12 @@ namespace RhinoNestKernel.Tests
             worker.RunWorkerCompleted += (s, e) => done.Set();
             bool started = false;
             var progressThreads = new List<int>();
+            int index = 0;
             nesting.OnNestingStart += (s, e) => started = true;
             nesting.OnNestingProgressChange += (s, e) =>
             {
                 progressThreads.Add(Thread.CurrentThread.ManagedThreadId);
+                index = e.CurrentObjectIndex;
                 e.Cancel = true;
             };
 
@@ -104,6 +106,7 @@ namespace RhinoNestKernel.Tests
 
             Assert.True(started);
             Assert.Single(progressThreads);
+            Assert.Equal(1, index);
             Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, progressThreads[0]);
             Assert.Empty(Variants(nesting));
         }

@@ -169,6 +169,7 @@ namespace RhinoNestKernel.Nesting
         {
             // The percentage is always 0; subscribers get the position from CurrentObjectIndex in
             // the event args instead.
+            m_CurrentObjectIndex = param;
             m_BackgroundWorker.ReportProgress(0);
 
             if (m_BackgroundWorker.CancellationPending)
