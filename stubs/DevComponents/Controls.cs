@@ -1,6 +1,7 @@
 // Stand-in for the commercial WinForms control suite (DevComponents.*). Each control is the plain
 // WinForms control it extends; the suite's own styling properties are kept as plain values and
-// change nothing on screen.
+// change nothing on screen. ComboBoxEx draws its items' text itself (owner-drawn) and GroupPanel
+// draws its Text as a caption at its top.
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -95,6 +96,12 @@ namespace DevComponents.DotNetBar.Controls
         public eDotNetBarStyle ColorSchemeStyle { get; set; }
         public Color CanvasColor { get; set; }
         public Color DisabledBackColor { get; set; }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            TextRenderer.DrawText(e.Graphics, Text, Font, new Rectangle(0, 0, Width, Font.Height), ForeColor, TextFormatFlags.HorizontalCenter);
+        }
     }
 
     public class TextBoxX : TextBox
@@ -106,6 +113,17 @@ namespace DevComponents.DotNetBar.Controls
     public class ComboBoxEx : ComboBox
     {
         public eDotNetBarStyle Style { get; set; }
+
+        protected override void OnDrawItem(DrawItemEventArgs e)
+        {
+            if (e.Index >= 0)
+            {
+                e.DrawBackground();
+                TextRenderer.DrawText(e.Graphics, GetItemText(Items[e.Index]), e.Font, e.Bounds, e.ForeColor, TextFormatFlags.VerticalCenter);
+                e.DrawFocusRectangle();
+            }
+            base.OnDrawItem(e);
+        }
     }
 
     public class ProgressBarX : ProgressBar
