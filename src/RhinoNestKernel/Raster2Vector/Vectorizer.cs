@@ -16,14 +16,26 @@ namespace RhinoNestKernel.Raster2Vector
     /// </summary>
     internal static class Vectorizer
     {
+        /// <summary>
+        /// The shape of a PathSegment.
+        /// </summary>
         public enum SegmentKind
         {
+            /// <summary>
+            /// A straight line, its control points at the thirds.
+            /// </summary>
             Line,
+
+            /// <summary>
+            /// A cubic Bézier.
+            /// </summary>
             Cubic,
         }
 
-        // Half a pixel, the uncertainty of a staircase: how far a polygon edge may pass from the
-        // midpoints of the pixel-edge runs it replaces.
+        /// <summary>
+        /// Half a pixel, the uncertainty of a staircase: how far a polygon edge may pass from the
+        /// midpoints of the pixel-edge runs it replaces.
+        /// </summary>
         private const double PolygonTolerance = 0.5;
 
         /// <summary>
@@ -41,6 +53,9 @@ namespace RhinoNestKernel.Raster2Vector
         /// </summary>
         public static double Tolerance { get; set; }
 
+        /// <summary>
+        /// Fit cubics to the smooth runs of each polygon; when false, the polygon's edges are lines.
+        /// </summary>
         public static bool UseCurveFitting { get; set; }
 
         /// <summary>
@@ -56,37 +71,38 @@ namespace RhinoNestKernel.Raster2Vector
         /// </summary>
         public static bool[,] Cleaning(Bitmap bitmap, int smoothFactor)
         {
-            int w = bitmap.Width, h = bitmap.Height;
-            var argb = new int[w * h];
-            var data = bitmap.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+            int width = bitmap.Width;
+            int height = bitmap.Height;
+            var argb = new int[width * height];
+            var bitmapData = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
             try
             {
-                for (int y = 0; y < h; y++)
+                for (int y = 0; y < height; y++)
                 {
-                    Marshal.Copy(data.Scan0 + y * data.Stride, argb, y * w, w);
+                    Marshal.Copy(bitmapData.Scan0 + y * bitmapData.Stride, argb, y * width, width);
                 }
             }
             finally
             {
-                bitmap.UnlockBits(data);
+                bitmap.UnlockBits(bitmapData);
             }
-            var grid = new bool[w, h];
+            var grid = new bool[width, height];
             double level = 255.0 * smoothFactor / 100;
-            for (int y = 0; y < h; y++)
+            for (int y = 0; y < height; y++)
             {
-                for (int x = 0; x < w; x++)
+                for (int x = 0; x < width; x++)
                 {
-                    var c = Color.FromArgb(argb[y * w + x]);
-                    double alpha = c.A / 255.0;
-                    double grey = (0.299 * c.R + 0.587 * c.G + 0.114 * c.B) * alpha + 255 * (1 - alpha);
+                    var colour = Color.FromArgb(argb[y * width + x]);
+                    double alpha = colour.A / 255.0;
+                    double grey = (0.299 * colour.R + 0.587 * colour.G + 0.114 * colour.B) * alpha + 255 * (1 - alpha);
                     grid[x, y] = grey < level;
                 }
             }
             var sizes = new List<int>();
             var regions = Label(grid, true, true, new List<Point>(), sizes);
-            for (int y = 0; y < h; y++)
+            for (int y = 0; y < height; y++)
             {
-                for (int x = 0; x < w; x++)
+                for (int x = 0; x < width; x++)
                 {
                     if (grid[x, y] && sizes[regions[x, y]] < CleaningPixel)
                     {
@@ -104,89 +120,99 @@ namespace RhinoNestKernel.Raster2Vector
         /// </summary>
         public static void GetContour(bool[,] pixelGrid, ArrayList pathGroups)
         {
-            int w = pixelGrid.GetLength(0), h = pixelGrid.GetLength(1);
-            var darkFirst = new List<Point>();
-            var lightFirst = new List<Point>();
-            var dark = Label(pixelGrid, true, true, darkFirst, new List<int>());
-            var light = Label(pixelGrid, false, false, lightFirst, new List<int>());
-            var groups = new ArrayList[darkFirst.Count];
+            int width = pixelGrid.GetLength(0);
+            int height = pixelGrid.GetLength(1);
+            var darkFirstPixels = new List<Point>();
+            var lightFirstPixels = new List<Point>();
+            var darkRegions = Label(pixelGrid, true, true, darkFirstPixels, new List<int>());
+            var lightRegions = Label(pixelGrid, false, false, lightFirstPixels, new List<int>());
+            var groups = new ArrayList[darkFirstPixels.Count];
             for (int i = 0; i < groups.Length; i++)
             {
                 // The first pixel in reading order has light above and to the left: its top edge
                 // is on the outer border.
-                groups[i] = new ArrayList { ToSegments(Trace(pixelGrid, darkFirst[i].X, darkFirst[i].Y, 1, 0)) };
+                groups[i] = new ArrayList { ToSegments(Trace(pixelGrid, darkFirstPixels[i].X, darkFirstPixels[i].Y, 1, 0)) };
             }
             // Light regions that reach the picture's edge are background; the others are holes,
             // owned by the dark region left of their first pixel, with their top edge on the border.
-            var background = new bool[lightFirst.Count];
-            for (int x = 0; x < w; x++)
+            var background = new bool[lightFirstPixels.Count];
+            for (int x = 0; x < width; x++)
             {
-                MarkBackground(light, x, 0, background);
-                MarkBackground(light, x, h - 1, background);
+                MarkBackground(lightRegions, x, 0, background);
+                MarkBackground(lightRegions, x, height - 1, background);
             }
-            for (int y = 0; y < h; y++)
+            for (int y = 0; y < height; y++)
             {
-                MarkBackground(light, 0, y, background);
-                MarkBackground(light, w - 1, y, background);
+                MarkBackground(lightRegions, 0, y, background);
+                MarkBackground(lightRegions, width - 1, y, background);
             }
-            for (int j = 0; j < lightFirst.Count; j++)
+            for (int j = 0; j < lightFirstPixels.Count; j++)
             {
                 if (background[j]) continue;
-                Point p = lightFirst[j];
-                groups[dark[p.X - 1, p.Y]].Add(ToSegments(Trace(pixelGrid, p.X + 1, p.Y, -1, 0)));
+                Point holePixel = lightFirstPixels[j];
+                groups[darkRegions[holePixel.X - 1, holePixel.Y]].Add(ToSegments(Trace(pixelGrid, holePixel.X + 1, holePixel.Y, -1, 0)));
             }
             pathGroups.AddRange(groups);
         }
 
-        private static void MarkBackground(int[,] light, int x, int y, bool[] background)
+        /// <summary>
+        /// Marks as background the light region that holds pixel (x, y), if the pixel is light.
+        /// </summary>
+        private static void MarkBackground(int[,] lightRegions, int x, int y, bool[] background)
         {
-            if (light[x, y] >= 0) background[light[x, y]] = true;
+            if (lightRegions[x, y] >= 0) background[lightRegions[x, y]] = true;
         }
 
+        /// <summary>
+        /// Whether pixel (x, y) is inside the grid and dark.
+        /// </summary>
         private static bool Dark(bool[,] grid, int x, int y)
         {
             return x >= 0 && y >= 0 && x < grid.GetLength(0) && y < grid.GetLength(1) && grid[x, y];
         }
 
         /// <summary>
-        /// Numbers the connected regions of the pixels equal to colour (8-connected when eight is
-        /// set, else 4-connected) in reading order; other pixels get -1. Fills each region's first
-        /// pixel and size.
+        /// Numbers the connected regions of the pixels equal to colour (8-connected when
+        /// eightConnected, else 4-connected) in reading order; other pixels get -1. Fills each
+        /// region's first pixel and size.
         /// </summary>
-        private static int[,] Label(bool[,] grid, bool colour, bool eight, List<Point> firsts, List<int> sizes)
+        private static int[,] Label(bool[,] grid, bool colour, bool eightConnected, List<Point> firstPixels, List<int> sizes)
         {
-            int w = grid.GetLength(0), h = grid.GetLength(1);
-            var labels = new int[w, h];
-            for (int y = 0; y < h; y++)
+            int width = grid.GetLength(0);
+            int height = grid.GetLength(1);
+            var labels = new int[width, height];
+            for (int y = 0; y < height; y++)
             {
-                for (int x = 0; x < w; x++)
+                for (int x = 0; x < width; x++)
                 {
                     labels[x, y] = grid[x, y] == colour ? int.MaxValue : -1;
                 }
             }
             var stack = new Stack<Point>();
-            for (int y = 0; y < h; y++)
+            for (int y = 0; y < height; y++)
             {
-                for (int x = 0; x < w; x++)
+                for (int x = 0; x < width; x++)
                 {
                     if (labels[x, y] != int.MaxValue) continue;
-                    int region = firsts.Count, size = 0;
-                    firsts.Add(new Point(x, y));
+                    int region = firstPixels.Count;
+                    int size = 0;
+                    firstPixels.Add(new Point(x, y));
                     labels[x, y] = region;
                     stack.Push(new Point(x, y));
                     while (stack.Count > 0)
                     {
-                        Point p = stack.Pop();
+                        Point pixel = stack.Pop();
                         size++;
-                        for (int dy = -1; dy <= 1; dy++)
+                        for (int offsetY = -1; offsetY <= 1; offsetY++)
                         {
-                            for (int dx = -1; dx <= 1; dx++)
+                            for (int offsetX = -1; offsetX <= 1; offsetX++)
                             {
-                                int nx = p.X + dx, ny = p.Y + dy;
-                                if ((dx != 0 && dy != 0 && !eight) || nx < 0 || ny < 0 || nx >= w || ny >= h) continue;
-                                if (labels[nx, ny] != int.MaxValue) continue;
-                                labels[nx, ny] = region;
-                                stack.Push(new Point(nx, ny));
+                                int neighbourX = pixel.X + offsetX;
+                                int neighbourY = pixel.Y + offsetY;
+                                if ((offsetX != 0 && offsetY != 0 && !eightConnected) || neighbourX < 0 || neighbourY < 0 || neighbourX >= width || neighbourY >= height) continue;
+                                if (labels[neighbourX, neighbourY] != int.MaxValue) continue;
+                                labels[neighbourX, neighbourY] = region;
+                                stack.Push(new Point(neighbourX, neighbourY));
                             }
                         }
                     }
@@ -197,36 +223,41 @@ namespace RhinoNestKernel.Raster2Vector
         }
 
         /// <summary>
-        /// Follows the pixel edges from corner (x, y) in direction (dx, dy), dark pixels on the
-        /// right, until back at the start; returns the corners where the direction changes. Dark
-        /// pixels touching at a corner are kept together, as in Label's 8-connected regions.
+        /// Follows the pixel edges from corner (x, y) in direction (directionX, directionY), dark
+        /// pixels on the right, until back at the start; returns the corners where the direction
+        /// changes. Dark pixels touching at a corner are kept together, as in Label's 8-connected
+        /// regions.
         /// </summary>
-        private static List<Point> Trace(bool[,] grid, int x, int y, int dx, int dy)
+        private static List<Point> Trace(bool[,] grid, int x, int y, int directionX, int directionY)
         {
             var corners = new List<Point>();
-            int sx = x, sy = y, sdx = dx, sdy = dy;
+            int startX = x;
+            int startY = y;
+            int startDirectionX = directionX;
+            int startDirectionY = directionY;
             do
             {
-                x += dx;
-                y += dy;
-                int ndx = dx, ndy = dy;
-                if (Dark(grid, x + (dx + dy - 1) / 2, y + (dy - dx - 1) / 2))
+                x += directionX;
+                y += directionY;
+                int nextDirectionX = directionX;
+                int nextDirectionY = directionY;
+                if (Dark(grid, x + (directionX + directionY - 1) / 2, y + (directionY - directionX - 1) / 2))
                 {
                     // The pixel ahead on the left is dark: turn left.
-                    ndx = dy;
-                    ndy = -dx;
+                    nextDirectionX = directionY;
+                    nextDirectionY = -directionX;
                 }
-                else if (!Dark(grid, x + (dx - dy - 1) / 2, y + (dy + dx - 1) / 2))
+                else if (!Dark(grid, x + (directionX - directionY - 1) / 2, y + (directionY + directionX - 1) / 2))
                 {
                     // Both pixels ahead are light: turn right.
-                    ndx = -dy;
-                    ndy = dx;
+                    nextDirectionX = -directionY;
+                    nextDirectionY = directionX;
                 }
-                if (ndx != dx || ndy != dy) corners.Add(new Point(x, y));
-                dx = ndx;
-                dy = ndy;
+                if (nextDirectionX != directionX || nextDirectionY != directionY) corners.Add(new Point(x, y));
+                directionX = nextDirectionX;
+                directionY = nextDirectionY;
             }
-            while (x != sx || y != sy || dx != sdx || dy != sdy);
+            while (x != startX || y != startY || directionX != startDirectionX || directionY != startDirectionY);
             return corners;
         }
 
@@ -241,37 +272,39 @@ namespace RhinoNestKernel.Raster2Vector
         /// </summary>
         private static PathSegment[] ToSegments(List<Point> corners)
         {
-            int n = corners.Count;
+            int cornerCount = corners.Count;
             var outline = new List<Vec>();
             var kept = new List<int>();
-            for (int i = n; i < 2 * n; i++)
+            for (int i = cornerCount; i < 2 * cornerCount; i++)
             {
-                int before = Run(corners, i - 1), after = Run(corners, i), turn = Turn(corners, i);
-                if (Math.Min(before, after) >= 2 && Math.Max(before, after) >= 3
-                    || before <= 2 && Turn(corners, i - 1) == turn || after <= 2 && Turn(corners, i + 1) == turn)
+                int before = Run(corners, i - 1);
+                int after = Run(corners, i);
+                int turn = Turn(corners, i);
+                if ((Math.Min(before, after) >= 2 && Math.Max(before, after) >= 3)
+                    || (before <= 2 && Turn(corners, i - 1) == turn) || (after <= 2 && Turn(corners, i + 1) == turn))
                 {
                     kept.Add(outline.Count);
-                    outline.Add(new Vec(corners[i % n].X, corners[i % n].Y));
+                    outline.Add(new Vec(corners[i % cornerCount].X, corners[i % cornerCount].Y));
                 }
-                outline.Add(new Vec((corners[i % n].X + corners[(i + 1) % n].X) / 2.0, (corners[i % n].Y + corners[(i + 1) % n].Y) / 2.0));
+                outline.Add(new Vec((corners[i % cornerCount].X + corners[(i + 1) % cornerCount].X) / 2.0, (corners[i % cornerCount].Y + corners[(i + 1) % cornerCount].Y) / 2.0));
             }
             var polygon = Simplify(outline, kept);
             var segments = new List<PathSegment>();
-            int m = polygon.Count;
+            int vertexCount = polygon.Count;
             if (!UseCurveFitting)
             {
-                for (int k = 0; k < m; k++)
+                for (int k = 0; k < vertexCount; k++)
                 {
-                    segments.Add(Line(outline[polygon[k]], outline[polygon[(k + 1) % m]]));
+                    segments.Add(Line(outline[polygon[k]], outline[polygon[(k + 1) % vertexCount]]));
                 }
                 return segments.ToArray();
             }
             var sharp = new List<int>();
-            for (int k = 0; k < m; k++)
+            for (int k = 0; k < vertexCount; k++)
             {
-                Vec u = outline[polygon[k]] - outline[polygon[(k + m - 1) % m]];
-                Vec v = outline[polygon[(k + 1) % m]] - outline[polygon[k]];
-                if (Math.Abs(Math.Atan2(u.X * v.Y - u.Y * v.X, u * v)) > CornerTolerance) sharp.Add(polygon[k]);
+                Vec incoming = outline[polygon[k]] - outline[polygon[(k + vertexCount - 1) % vertexCount]];
+                Vec outgoing = outline[polygon[(k + 1) % vertexCount]] - outline[polygon[k]];
+                if (Math.Abs(Math.Atan2(incoming.X * outgoing.Y - incoming.Y * outgoing.X, incoming * outgoing)) > CornerTolerance) sharp.Add(polygon[k]);
             }
             if (sharp.Count == 0)
             {
@@ -284,19 +317,26 @@ namespace RhinoNestKernel.Raster2Vector
             return segments.ToArray();
         }
 
-        // Length of the run from corner i to the next one.
-        private static int Run(List<Point> corners, int i)
+        /// <summary>
+        /// Length of the run from the given corner to the next one.
+        /// </summary>
+        private static int Run(List<Point> corners, int corner)
         {
-            Point a = corners[i % corners.Count], b = corners[(i + 1) % corners.Count];
-            return Math.Abs(b.X - a.X) + Math.Abs(b.Y - a.Y);
+            Point start = corners[corner % corners.Count];
+            Point end = corners[(corner + 1) % corners.Count];
+            return Math.Abs(end.X - start.X) + Math.Abs(end.Y - start.Y);
         }
 
-        // Sense of the turn at corner i: 1 or -1.
-        private static int Turn(List<Point> corners, int i)
+        /// <summary>
+        /// Sense of the turn at the given corner: 1 or -1.
+        /// </summary>
+        private static int Turn(List<Point> corners, int corner)
         {
-            int n = corners.Count;
-            Point a = corners[(i + n - 1) % n], b = corners[i % n], c = corners[(i + 1) % n];
-            return Math.Sign((b.X - a.X) * (c.Y - b.Y) - (b.Y - a.Y) * (c.X - b.X));
+            int cornerCount = corners.Count;
+            Point previous = corners[(corner + cornerCount - 1) % cornerCount];
+            Point current = corners[corner % cornerCount];
+            Point next = corners[(corner + 1) % cornerCount];
+            return Math.Sign((current.X - previous.X) * (next.Y - current.Y) - (current.Y - previous.Y) * (next.X - current.X));
         }
 
         /// <summary>
@@ -306,16 +346,17 @@ namespace RhinoNestKernel.Raster2Vector
         /// </summary>
         private static List<int> Simplify(List<Vec> outline, List<int> kept)
         {
-            int n = outline.Count;
+            int pointCount = outline.Count;
             var anchors = new List<int>(kept);
             if (anchors.Count < 2)
             {
-                int a = anchors.Count == 1 ? anchors[0] : 0, far = a;
-                for (int i = 0; i < n; i++)
+                int start = anchors.Count == 1 ? anchors[0] : 0;
+                int farthest = start;
+                for (int i = 0; i < pointCount; i++)
                 {
-                    if ((outline[i] - outline[a]).Length > (outline[far] - outline[a]).Length) far = i;
+                    if ((outline[i] - outline[start]).Length > (outline[farthest] - outline[start]).Length) farthest = i;
                 }
-                anchors = new List<int> { Math.Min(a, far), Math.Max(a, far) };
+                anchors = new List<int> { Math.Min(start, farthest), Math.Max(start, farthest) };
             }
             var polygon = new List<int>();
             for (int k = 0; k < anchors.Count; k++)
@@ -325,20 +366,25 @@ namespace RhinoNestKernel.Raster2Vector
             }
             if (polygon.Count >= 3) return polygon;
             polygon.Clear();
-            for (int i = 0; i < n; i++) polygon.Add(i);
+            for (int i = 0; i < pointCount; i++) polygon.Add(i);
             return polygon;
         }
 
+        /// <summary>
+        /// Adds to polygon, in order, the points strictly between from and to that lie farther
+        /// than PolygonTolerance from the chord, splitting at the farthest one.
+        /// </summary>
         private static void Reduce(List<Vec> outline, int from, int to, List<int> polygon)
         {
-            int n = outline.Count, worst = -1;
-            double most = PolygonTolerance;
-            for (int i = (from + 1) % n; i != to; i = (i + 1) % n)
+            int pointCount = outline.Count;
+            int worst = -1;
+            double worstDistance = PolygonTolerance;
+            for (int i = (from + 1) % pointCount; i != to; i = (i + 1) % pointCount)
             {
-                double d = Distance(outline[i], outline[from], outline[to]);
-                if (d > most)
+                double distance = Distance(outline[i], outline[from], outline[to]);
+                if (distance > worstDistance)
                 {
-                    most = d;
+                    worstDistance = distance;
                     worst = i;
                 }
             }
@@ -355,26 +401,28 @@ namespace RhinoNestKernel.Raster2Vector
         /// </summary>
         private static void FitRun(List<Vec> outline, int first, int last, bool smooth, List<PathSegment> segments)
         {
-            int n = outline.Count, i = first;
+            int pointCount = outline.Count;
+            int current = first;
             var points = new List<Vec>();
             do
             {
                 // Points at most a pixel apart, so that long edges weigh and are checked as such.
-                Vec a = outline[i], b = outline[(i + 1) % n];
-                int steps = (int)Math.Ceiling((b - a).Length);
+                Vec edgeStart = outline[current];
+                Vec edgeEnd = outline[(current + 1) % pointCount];
+                int steps = (int)Math.Ceiling((edgeEnd - edgeStart).Length);
                 for (int k = 0; k < steps; k++)
                 {
-                    points.Add(a + (double)k / steps * (b - a));
+                    points.Add(edgeStart + (double)k / steps * (edgeEnd - edgeStart));
                 }
-                i = (i + 1) % n;
+                current = (current + 1) % pointCount;
             }
-            while (i != last);
+            while (current != last);
             points.Add(outline[last]);
             int end = points.Count - 1;
             if (smooth)
             {
-                Vec t = (outline[(first + 1) % n] - outline[(first + n - 1) % n]).Unit;
-                FitCubic(points, 0, end, t, -1 * t, segments);
+                Vec tangent = (outline[(first + 1) % pointCount] - outline[(first + pointCount - 1) % pointCount]).Unit;
+                FitCubic(points, 0, end, tangent, -1 * tangent, segments);
                 return;
             }
             bool straight = true;
@@ -387,121 +435,186 @@ namespace RhinoNestKernel.Raster2Vector
         }
 
         /// <summary>
-        /// Least-squares cubic from points[first] to points[last] leaving along tangent t1 and
-        /// arriving against tangent t2, with the points placed by chord length and refined by
+        /// Least-squares cubic from points[first] to points[last] leaving along startTangent and
+        /// arriving against endTangent, with the points placed by chord length and refined by
         /// Newton steps; split at the worst point while it is farther than Tolerance.
         /// </summary>
-        private static void FitCubic(List<Vec> points, int first, int last, Vec t1, Vec t2, List<PathSegment> segments)
+        private static void FitCubic(List<Vec> points, int first, int last, Vec startTangent, Vec endTangent, List<PathSegment> segments)
         {
-            Vec p0 = points[first], p3 = points[last];
-            double length = (p3 - p0).Length;
-            var u = new double[last - first + 1];
-            for (int i = 1; i < u.Length; i++)
+            Vec startPoint = points[first];
+            Vec endPoint = points[last];
+            double length = (endPoint - startPoint).Length;
+            var parameters = new double[last - first + 1];
+            for (int i = 1; i < parameters.Length; i++)
             {
-                u[i] = u[i - 1] + (points[first + i] - points[first + i - 1]).Length;
+                parameters[i] = parameters[i - 1] + (points[first + i] - points[first + i - 1]).Length;
             }
-            for (int i = 1; i < u.Length; i++)
+            for (int i = 1; i < parameters.Length; i++)
             {
-                u[i] /= u[u.Length - 1];
+                parameters[i] /= parameters[parameters.Length - 1];
             }
-            var c = new[] { p0, p0 + length / 3 * t1, p3 + length / 3 * t2, p3 };
+            var controlPoints = new[] { startPoint, startPoint + length / 3 * startTangent, endPoint + length / 3 * endTangent, endPoint };
             int split = (first + last) / 2;
             for (int pass = 0; pass < 4 && last - first > 1; pass++)
             {
-                double c11 = 0, c12 = 0, c22 = 0, x1 = 0, x2 = 0;
-                for (int i = 0; i < u.Length; i++)
+                // Normal equations for the two tangent lengths: matrix and right-hand side.
+                double matrix11 = 0;
+                double matrix12 = 0;
+                double matrix22 = 0;
+                double right1 = 0;
+                double right2 = 0;
+                for (int i = 0; i < parameters.Length; i++)
                 {
-                    double s = u[i], b0 = (1 - s) * (1 - s) * (1 - s), b1 = 3 * s * (1 - s) * (1 - s);
-                    double b2 = 3 * s * s * (1 - s), b3 = s * s * s;
-                    Vec a1 = b1 * t1, a2 = b2 * t2, rest = points[first + i] - ((b0 + b1) * p0 + (b2 + b3) * p3);
-                    c11 += a1 * a1;
-                    c12 += a1 * a2;
-                    c22 += a2 * a2;
-                    x1 += a1 * rest;
-                    x2 += a2 * rest;
+                    double parameter = parameters[i];
+                    double basis0 = (1 - parameter) * (1 - parameter) * (1 - parameter);
+                    double basis1 = 3 * parameter * (1 - parameter) * (1 - parameter);
+                    double basis2 = 3 * parameter * parameter * (1 - parameter);
+                    double basis3 = parameter * parameter * parameter;
+                    Vec startPull = basis1 * startTangent;
+                    Vec endPull = basis2 * endTangent;
+                    Vec residual = points[first + i] - ((basis0 + basis1) * startPoint + (basis2 + basis3) * endPoint);
+                    matrix11 += startPull * startPull;
+                    matrix12 += startPull * endPull;
+                    matrix22 += endPull * endPull;
+                    right1 += startPull * residual;
+                    right2 += endPull * residual;
                 }
-                double det = c11 * c22 - c12 * c12;
-                double alpha1 = det == 0 ? 0 : (x1 * c22 - x2 * c12) / det;
-                double alpha2 = det == 0 ? 0 : (c11 * x2 - c12 * x1) / det;
-                if (alpha1 <= 1e-6 * length || alpha2 <= 1e-6 * length) alpha1 = alpha2 = length / 3;
-                c = new[] { p0, p0 + alpha1 * t1, p3 + alpha2 * t2, p3 };
-                double worst = 0;
-                for (int i = 1; i < u.Length - 1; i++)
+                double determinant = matrix11 * matrix22 - matrix12 * matrix12;
+                double startLength = determinant == 0 ? 0 : (right1 * matrix22 - right2 * matrix12) / determinant;
+                double endLength = determinant == 0 ? 0 : (matrix11 * right2 - matrix12 * right1) / determinant;
+                if (startLength <= 1e-6 * length || endLength <= 1e-6 * length)
                 {
-                    double e = (Bezier(c, u[i]) - points[first + i]).Length;
-                    if (e > worst)
+                    startLength = length / 3;
+                    endLength = length / 3;
+                }
+                controlPoints = new[] { startPoint, startPoint + startLength * startTangent, endPoint + endLength * endTangent, endPoint };
+                double worst = 0;
+                for (int i = 1; i < parameters.Length - 1; i++)
+                {
+                    double error = (Bezier(controlPoints, parameters[i]) - points[first + i]).Length;
+                    if (error > worst)
                     {
-                        worst = e;
+                        worst = error;
                         split = first + i;
                     }
                 }
                 if (worst <= Tolerance) break;
                 if (pass == 3)
                 {
-                    Vec t = (points[split - 1] - points[split + 1]).Unit;
-                    FitCubic(points, first, split, t1, t, segments);
-                    FitCubic(points, split, last, -1 * t, t2, segments);
+                    Vec splitTangent = (points[split - 1] - points[split + 1]).Unit;
+                    FitCubic(points, first, split, startTangent, splitTangent, segments);
+                    FitCubic(points, split, last, -1 * splitTangent, endTangent, segments);
                     return;
                 }
-                for (int i = 1; i < u.Length - 1; i++)
+                for (int i = 1; i < parameters.Length - 1; i++)
                 {
                     // Newton step towards the curve point nearest to the data point.
-                    double s = u[i];
-                    Vec d1 = 3 * ((1 - s) * (1 - s) * (c[1] - c[0]) + 2 * s * (1 - s) * (c[2] - c[1]) + s * s * (c[3] - c[2]));
-                    Vec d2 = 6 * ((1 - s) * (c[2] - 2 * c[1] + c[0]) + s * (c[3] - 2 * c[2] + c[1]));
-                    Vec off = Bezier(c, s) - points[first + i];
-                    double slope = d1 * d1 + off * d2;
-                    if (slope != 0) u[i] = Math.Min(1, Math.Max(0, s - off * d1 / slope));
+                    double parameter = parameters[i];
+                    Vec firstDerivative = 3 * ((1 - parameter) * (1 - parameter) * (controlPoints[1] - controlPoints[0]) + 2 * parameter * (1 - parameter) * (controlPoints[2] - controlPoints[1]) + parameter * parameter * (controlPoints[3] - controlPoints[2]));
+                    Vec secondDerivative = 6 * ((1 - parameter) * (controlPoints[2] - 2 * controlPoints[1] + controlPoints[0]) + parameter * (controlPoints[3] - 2 * controlPoints[2] + controlPoints[1]));
+                    Vec offset = Bezier(controlPoints, parameter) - points[first + i];
+                    double slope = firstDerivative * firstDerivative + offset * secondDerivative;
+                    if (slope != 0) parameters[i] = Math.Min(1, Math.Max(0, parameter - offset * firstDerivative / slope));
                 }
             }
-            segments.Add(new PathSegment(SegmentKind.Cubic, c[0].ToPointF(), c[1].ToPointF(), c[2].ToPointF(), c[3].ToPointF()));
+            segments.Add(new PathSegment(SegmentKind.Cubic, controlPoints[0].ToPointF(), controlPoints[1].ToPointF(), controlPoints[2].ToPointF(), controlPoints[3].ToPointF()));
         }
 
-        private static Vec Bezier(Vec[] c, double s)
+        /// <summary>
+        /// The point at the given parameter of the cubic with these four control points.
+        /// </summary>
+        private static Vec Bezier(Vec[] controlPoints, double parameter)
         {
-            double r = 1 - s;
-            return r * r * r * c[0] + 3 * s * r * r * c[1] + 3 * s * s * r * c[2] + s * s * s * c[3];
+            double remainder = 1 - parameter;
+            return remainder * remainder * remainder * controlPoints[0] + 3 * parameter * remainder * remainder * controlPoints[1] + 3 * parameter * parameter * remainder * controlPoints[2] + parameter * parameter * parameter * controlPoints[3];
         }
 
-        private static PathSegment Line(Vec a, Vec b)
+        /// <summary>
+        /// A line segment whose control points sit at the thirds, so it is also a true cubic.
+        /// </summary>
+        private static PathSegment Line(Vec start, Vec end)
         {
-            // The control points sit at the thirds, so the segment is also a true cubic.
-            return new PathSegment(SegmentKind.Line, a.ToPointF(), (a + 1.0 / 3 * (b - a)).ToPointF(), (b + 1.0 / 3 * (a - b)).ToPointF(), b.ToPointF());
+            return new PathSegment(SegmentKind.Line, start.ToPointF(), (start + 1.0 / 3 * (end - start)).ToPointF(), (end + 1.0 / 3 * (start - end)).ToPointF(), end.ToPointF());
         }
 
-        private static double Distance(Vec p, Vec a, Vec b)
+        /// <summary>
+        /// Distance from point to the segment from start to end.
+        /// </summary>
+        private static double Distance(Vec point, Vec start, Vec end)
         {
-            Vec ab = b - a;
-            double t = ab * ab == 0 ? 0 : Math.Min(1, Math.Max(0, (p - a) * ab / (ab * ab)));
-            return (p - (a + t * ab)).Length;
+            Vec chord = end - start;
+            double along = chord * chord == 0 ? 0 : Math.Min(1, Math.Max(0, (point - start) * chord / (chord * chord)));
+            return (point - (start + along * chord)).Length;
         }
 
+        /// <summary>
+        /// A point or a vector in the grid's pixel coordinates; * between two is the dot product.
+        /// </summary>
         private struct Vec
         {
-            public readonly double X, Y;
+            /// <summary>
+            /// Column coordinate.
+            /// </summary>
+            public readonly double X;
 
+            /// <summary>
+            /// Row coordinate, downwards.
+            /// </summary>
+            public readonly double Y;
+
+            /// <summary>
+            /// The vector (x, y).
+            /// </summary>
             public Vec(double x, double y)
             {
                 X = x;
                 Y = y;
             }
 
+            /// <summary>
+            /// Euclidean length.
+            /// </summary>
             public double Length { get { return Math.Sqrt(X * X + Y * Y); } }
 
-            public Vec Unit { get { double l = Length; return l == 0 ? this : new Vec(X / l, Y / l); } }
+            /// <summary>
+            /// The vector scaled to length 1; the zero vector stays as it is.
+            /// </summary>
+            public Vec Unit
+            {
+                get
+                {
+                    double length = Length;
+                    return length == 0 ? this : new Vec(X / length, Y / length);
+                }
+            }
 
+            /// <summary>
+            /// The point in single precision.
+            /// </summary>
             public PointF ToPointF()
             {
                 return new PointF((float)X, (float)Y);
             }
 
-            public static Vec operator +(Vec a, Vec b) { return new Vec(a.X + b.X, a.Y + b.Y); }
+            /// <summary>
+            /// Sum of two vectors.
+            /// </summary>
+            public static Vec operator +(Vec left, Vec right) { return new Vec(left.X + right.X, left.Y + right.Y); }
 
-            public static Vec operator -(Vec a, Vec b) { return new Vec(a.X - b.X, a.Y - b.Y); }
+            /// <summary>
+            /// Difference of two vectors.
+            /// </summary>
+            public static Vec operator -(Vec left, Vec right) { return new Vec(left.X - right.X, left.Y - right.Y); }
 
-            public static Vec operator *(double k, Vec a) { return new Vec(k * a.X, k * a.Y); }
+            /// <summary>
+            /// The vector scaled by factor.
+            /// </summary>
+            public static Vec operator *(double factor, Vec vector) { return new Vec(factor * vector.X, factor * vector.Y); }
 
-            public static double operator *(Vec a, Vec b) { return a.X * b.X + a.Y * b.Y; }
+            /// <summary>
+            /// Dot product.
+            /// </summary>
+            public static double operator *(Vec left, Vec right) { return left.X * right.X + left.Y * right.Y; }
         }
     }
 }
