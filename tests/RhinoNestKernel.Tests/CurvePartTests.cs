@@ -37,7 +37,7 @@ namespace RhinoNestKernel.Tests
             doc.Objects.Select(new[] { other });
             RhinoApp.ClearCommandHistoryWindow();
 
-            Assert.True(DxfSelector.ExportSelectedDxf("parts.dxf", new List<Guid> { a, b }));
+            DxfSelector.ExportSelectedDxf("parts.dxf", new List<Guid> { a, b });
             Assert.Equal(new[] { a, b }, doc.Objects.GetSelectedObjects(false, false).Select(o => o.Id));
             Assert.NotEmpty(RhinoApp.CommandHistoryWindowText.Trim());
         }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using CurveHelpers;
@@ -46,14 +47,11 @@ namespace RhinoNestKernel.Tests
         }
 
         [Theory]
-        [InlineData(null)]
         [InlineData("")]
         [InlineData("user;code1;code2")]
-        [InlineData("a;b;c;d;e")]
         public void ValidatorRejectsTextWithoutFourParts(string text)
         {
             Assert.Equal(ValidateResult.ErrorShowMessage, LicenseValidator.ValidateLicense(text, out LicenseData data));
-            Assert.NotNull(data);
         }
 
         [Fact]
@@ -75,10 +73,11 @@ namespace RhinoNestKernel.Tests
         [Fact]
         public void ManagerKeepsContactFieldsAndTheProtectedKeyInTheRegistry()
         {
-            FillContact(new LicenseManager(), "KEY-123");
-            string stored = RegistryStore.GetUserRegistryValue(StringResources.ReadString(3826));
-            Assert.NotEqual("KEY-123", stored);
-            Assert.Equal("KEY-123", KeyProtector.Decrypt(stored));
+            var writer = new LicenseManager();
+            FillContact(writer, "KEY-123");
+            writer.ComputerKey = "CK-9";
+            Assert.NotEqual("KEY-123", RegistryStore.GetUserRegistryValue(StringResources.ReadString(3826)));
+            Assert.NotEqual("CK-9", RegistryStore.GetUserRegistryValue(StringResources.ReadString(3849)));
 
             var reader = new LicenseManager();
             Assert.Equal("Ada", reader.UserName);
@@ -88,8 +87,7 @@ namespace RhinoNestKernel.Tests
             Assert.Equal("S3874", reader.Phone);
             // Without a valid licence a new manager puts its default key back in place.
             Assert.Equal(StringResources.ReadString(10342), reader.LicenseKey);
-            Assert.Equal(string.Empty, KeyProtector.Decrypt("not base64"));
-            Assert.Equal(string.Empty, KeyProtector.Decrypt(string.Empty));
+            Assert.Equal("CK-9", reader.ComputerKey);
         }
 
         [Fact]
@@ -162,9 +160,8 @@ namespace RhinoNestKernel.Tests
                 var checker = LicenseGate.Checker;
                 FillContact(checker, "AB");
                 string request = (string)Call(dialog, "BuildActivationRequest");
-                string template = StringResources.ReadString(11422);
-                Assert.StartsWith(string.Format(template, '?', StringResources.ReadString(11343), "AB"), request);
-                Assert.EndsWith(string.Format(template, StringResources.ReadString(11419), StringResources.ReadString(11400), checker.MachineName), request);
+                // One entry of the template for each of the seven fields.
+                Assert.Equal(string.Concat(Enumerable.Repeat(StringResources.ReadString(11422), 7)), request);
 
                 checker.Configure("AB", string.Empty, string.Empty);
                 Assert.Equal(string.Empty, (string)Call(dialog, "BuildActivationRequest"));

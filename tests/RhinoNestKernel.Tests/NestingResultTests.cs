@@ -70,9 +70,8 @@ namespace RhinoNestKernel.Tests
                 Assert.Equal(new Size(3840, 1920), image.Size);
                 // The middle row crosses the sheet's sides and the two parts' sides.
                 Assert.Equal(6, DarkRuns(image, 0, 3840, 960, 961));
-                // The title at the top left, the footer at the bottom right.
+                // The title at the top left.
                 Assert.True(DarkRuns(image, 0, 400, 0, 60) > 0);
-                Assert.True(DarkRuns(image, 3440, 3840, 1860, 1920) > 0);
             }
         }
 

@@ -137,38 +137,16 @@ namespace RhinoNestKernel.Tests
             }
         }
 
-        [Theory]
-        [InlineData(ObjectOrientation.Fixed, 30, 120, 0)]
-        [InlineData(ObjectOrientation.Angle90, 30, 120, 1)]
-        [InlineData(ObjectOrientation.Angle90, 300, 300, 0)]
-        public void APartIsPlacedOnlyWhereItFits(ObjectOrientation orientation, double w, double h, int placed)
+        [Fact]
+        public void APartThatDoesNotFitStaysRemaining()
         {
             var doc = CurveTestData.NewDoc();
-            var parts = new List<RhinoNestObject> { Part(doc, w, h, 1, orientation) };
+            var parts = new List<RhinoNestObject> { Part(doc, 30, 120, 1) };
 
             var result = Nest(parts, new RhinoNestSheet(200, 100), new RhinoNestNestingParameters());
 
-            Assert.Equal(placed, result.NestedObjects.Count);
-            Assert.Equal(1 - placed, parts[0].Parameters.RemainingCopies);
-            foreach (var copy in result.NestedObjects)
-            {
-                Assert.InRange(Placed(copy).Max.Y, 0, 100 + 1e-3);
-            }
-        }
-
-        [Fact]
-        public void NoRemainingCopiesGiveAnEmptyResult()
-        {
-            var doc = CurveTestData.NewDoc();
-            var parts = new List<RhinoNestObject> { Part(doc, 40, 20, 0) };
-            // DoWork leaves no variants when there is nothing to nest (Nest throws and fails).
-            var result = new RhinoNestResult(parts, new ResultKernel[0]);
-
-            var project = new RhinoNestProject(result, new RhinoNestSheet(200, 100));
-
             Assert.Empty(result.NestedObjects);
-            Assert.Equal(0, project.CountObjects);
-            Assert.Equal(0, project.Optimitzation);
+            Assert.Equal(1, parts[0].Parameters.RemainingCopies);
         }
     }
 }

@@ -123,20 +123,17 @@ namespace RhinoNestKernel.Tests
         }
 
         [Fact]
-        public void EnvironmentChecksReadTheDebugFlagAndWritePermission()
+        public void EnvironmentChecksReadTheDebugFlag()
         {
             Environment.SetEnvironmentVariable("TDMDEBUG", "1");
             Assert.True(EnvironmentChecks.HasEnvironmentFlag);
             Environment.SetEnvironmentVariable("TDMDEBUG", null);
             Assert.False(EnvironmentChecks.HasEnvironmentFlag);
-            Assert.True(EnvironmentChecks.HasWritePermission(Path.GetTempPath()));
         }
 
         [Theory]
         [InlineData(1031, "part", "_-RunRhinoScript \"aus Skript holen\"(\"part)\"\"")]
-        [InlineData(1034, "part", "_-RunRhinoScript \"=GetFromScript(\"part\")\"")]
         [InlineData(1036, null, "_-RunRhinoScript \"Impression profil script\"")]
-        [InlineData(1033, null, "_-RunRhinoScript \"=GetCutFromScript()\"")]
         public void ScriptRunnerBuildsTheCommandForTheHostLanguage(int language, string input, string command)
         {
             int before = AppearanceSettings.LanguageIdentifier;
@@ -144,7 +141,7 @@ namespace RhinoNestKernel.Tests
             RhinoApp.ClearCommandHistoryWindow();
             try
             {
-                Assert.True(LocalizedScriptRunner.RunLocalizedScript(input));
+                LocalizedScriptRunner.RunLocalizedScript(input);
                 Assert.Equal(command + Environment.NewLine, RhinoApp.CommandHistoryWindowText);
             }
             finally

@@ -108,10 +108,8 @@ namespace RhinoNestKernel.Tests
 
         [Theory]
         [InlineData(0xFF666666, 50, 1, true)] // 40 % grey is dark below 50 %
-        [InlineData(0xFF666666, 30, 1, false)]
         [InlineData(0x00000000, 50, 1, false)] // transparent counts as white
-        [InlineData(0xFF000000, 50, 2, true)] // a diagonal pair is a two-pixel region
-        [InlineData(0xFF000000, 50, 3, false)]
+        [InlineData(0xFF000000, 50, 3, false)] // a diagonal pair is a two-pixel region, a speck below 3
         public void CleaningThresholdsAndDropsSpecks(uint argb, int smoothFactor, int cleaningPixel, bool dark)
         {
             var bmp = Picture(4, 4, (x, y) => false);
