@@ -59,9 +59,13 @@ namespace CurveHelpers {
                     if (intersections.Count > 1) {
 
                         var union = Curve.CreateBooleanUnion(new Curve[] { curve, other });
-                        // An empty union leaves both curves as they were.
+                        // An empty union leaves both curves as they were. Outlines after the first,
+                        // such as a hole the two enclose, are tried again like any other curve.
                         if (union.Length != 0) {
                             curve = union[0];
+                            for (int i = 1; i < union.Length; i++) {
+                                remaining.Push(union[i]);
+                            }
                             merged = true;
                         } else {
                             remaining.Push(other);

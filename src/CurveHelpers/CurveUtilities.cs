@@ -672,10 +672,11 @@ namespace CurveHelpers
             for (int i = 0; i < curveArray.Length; i++)
             {
                 Curve curve = curveArray[i];
-                // If the resulting PolylineCurve cannot be read as one polyline, TryGetPolyline
-                // fails. The default polyline from that failure is still added, so the indices
-                // stay aligned with the input.
-                curve.ToPolyline(10, 10, RhinoMath.ToRadians(1.0), 0.1, 0.1, 0.0, 0.1, 0.0, true).TryGetPolyline(out Polyline polyline);
+                // If the curve gives no PolylineCurve, or it cannot be read as one polyline, an
+                // empty polyline is added, so the indices stay aligned with the input.
+                Polyline polyline = null;
+                curve.ToPolyline(10, 10, RhinoMath.ToRadians(1.0), 0.1, 0.1, 0.0, 0.1, 0.0, true)?.TryGetPolyline(out polyline);
+                polyline = polyline ?? new Polyline();
                 polyline.ReduceSegments(0.1);
                 polylines.Add(polyline);
             }
@@ -685,8 +686,8 @@ namespace CurveHelpers
         /// <summary>
         /// Every closed curve not inside another selected curve is treated as a part outline. Every
         /// other selected object that lies inside that outline is added to the outline's first
-        /// group. Nothing is moved or copied; only group membership changes, through
-        /// ModifyAttributes.
+        /// group, or to a new group made for an outline that has none. Nothing is moved or copied;
+        /// only group membership changes.
         /// </summary>
         internal static bool GroupEnclosedObjects(ObjRef[] objRefs)
         {
@@ -734,12 +735,16 @@ namespace CurveHelpers
             {
                 Curve outerCurve = objRef.Curve();
                 int[] groupList = objRef.Object().Attributes.GetGroupList();
-                // When the outline has no group, the index stays at -1 and is passed to AddToGroup
-                // unchanged.
+                // When the outline has no group, a new group is made for it.
                 int groupIndex = -1;
                 if (groupList.Count<int>() > 0)
                 {
                     groupIndex = groupList[0];
+                }
+                else
+                {
+                    groupIndex = RhinoDoc.ActiveDoc.Groups.Add();
+                    RhinoDoc.ActiveDoc.Groups.AddToGroup(groupIndex, objRef.ObjectId);
                 }
                 for (int k = 0; k <= otherObjects.Count - 1; k++)
                 {
@@ -1030,9 +1035,9 @@ namespace CurveHelpers
             double t3;
             Point3d pt = default(Point3d);
             Point3d pt2 = default(Point3d);
-            // Note that halfGap is halved again here and compared with parameter values, not
-            // lengths. The start and end branches below depend on that comparison.
-            double startParameter = t - halfGap / 2.0;
+            // The length from the start to the nearest point decides whether the gap reaches past
+            // either end of an open curve.
+            double lengthToPoint = duplicate.GetLength(new Interval(duplicate.Domain.Min, t));
             if (duplicate.IsClosed)
             {
                 // Moving the seam to t makes the nearest point the start and end, so the gap ends
@@ -1044,7 +1049,7 @@ namespace CurveHelpers
                     pt2 = duplicate.PointAtLength(halfGap);
                 }
             }
-            else if (startParameter < duplicate.Domain.Min)
+            else if (lengthToPoint < halfGap)
             {
                 if (t == duplicate.Domain.Min)
                 {
@@ -1056,7 +1061,7 @@ namespace CurveHelpers
                 }
                 pt = duplicate.PointAtStart;
             }
-            else if (t + halfGap / 2.0 > duplicate.Domain.Max)
+            else if (lengthToPoint + halfGap > duplicate.GetLength())
             {
                 if (t == duplicate.Domain.Max)
                 {
@@ -1457,8 +1462,8 @@ namespace CurveHelpers
                 {
                     return;
                 }
-                GraphicsPath graphicsPath = new GraphicsPath();
-                StringFormat format = new StringFormat();
+                using GraphicsPath graphicsPath = new GraphicsPath();
+                using StringFormat format = new StringFormat();
                 graphicsPath.AddString(character.ToString(CultureInfo.InvariantCulture), font.FontFamily, (int)font.Style, (float)height, new PointF(0f, 0f), format);
                 List<Point3d> points = new List<Point3d>();
                 Point3d startPoint = default(Point3d);

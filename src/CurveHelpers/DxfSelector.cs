@@ -38,7 +38,7 @@ namespace CurveHelpers
             var selCount = RhinoDoc.ActiveDoc.Objects.Select(objIDList);
 
             bool cmdResult = RhinoApp.RunScript(string.Format(Advanced.AddSomeCode("iifayokuppRuiayn{tqrisries~Lvoeliz{ipetQmLnioqwcDzo{OA~iiqssPrtupquQResusDnxtignnoembX{HCqoeaoqxLslmLluqtmftsioqoi{"), filename), false);
-            return true;
+            return cmdResult;
         }
     }
 }

@@ -21,11 +21,21 @@ namespace CurveHelpers
         internal static bool HasWritePermission(string filedirectory)
         {
             // Starts from an empty set holding only write access to the directory, then asks
-            // whether the AppDomain grants all of it; under full trust this is true whatever the
-            // file system allows.
+            // whether the AppDomain grants all of it. Full trust grants it whatever the file
+            // system allows, so a file is then created in the directory and removed on close.
             var permissions = new PermissionSet(PermissionState.None);
             IPermission permission = permissions.AddPermission(new FileIOPermission(FileIOPermissionAccess.Write, filedirectory));
-            return permissions.IsSubsetOf(AppDomain.CurrentDomain.PermissionSet);
+            if (!permissions.IsSubsetOf(AppDomain.CurrentDomain.PermissionSet))
+                return false;
+            try
+            {
+                using (System.IO.File.Create(System.IO.Path.Combine(filedirectory, System.IO.Path.GetRandomFileName()), 1, System.IO.FileOptions.DeleteOnClose))
+                    return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
     }
 }

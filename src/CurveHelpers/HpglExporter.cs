@@ -84,15 +84,15 @@ namespace CurveHelpers
             }
 
             strList.Add("PU;");
-            strList.Add("PD;");
             strList.Add(string.Format("PA{0},{1};", Convert.ToInt32(pting[0].X / factor), Convert.ToInt32(pting[0].Y / factor)));
+            strList.Add("PD;");
 
             for (int i = 1; i < pting.Count; i++)
             {
                 strList.Add(string.Format("PA{0},{1};", Convert.ToInt32(pting[i].X / factor), Convert.ToInt32(pting[i].Y / factor)));
 
             }
-            strList.Add("PD;");
+            strList.Add("PU;");
             lineStrings = strList.ToArray();
             return true;
         }

@@ -62,7 +62,7 @@ namespace CurveHelpers
             if (!_createLocalMachineRegistryKey())
                 return false;
 
-            Microsoft.Win32.RegistryKey rkTarget = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(REGISTRY_KEY, true);
+            Microsoft.Win32.RegistryKey rkTarget = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(REGISTRY_KEY, true);
             if (rkTarget != null)
             {
                 rkTarget.SetValue(keyName, keyValue);
@@ -138,15 +138,17 @@ namespace CurveHelpers
         private static bool _createLocalMachineRegistryKey()
         {
             // first try to get the key, if it is not set then create a new one
-            if (Microsoft.Win32.Registry.LocalMachine.OpenSubKey(REGISTRY_KEY, true) == null)
+            Microsoft.Win32.RegistryKey rkTarget = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(REGISTRY_KEY, true);
+            if (rkTarget == null)
             {
                 // try to create
-                if (Microsoft.Win32.Registry.LocalMachine.CreateSubKey(REGISTRY_KEY) == null)
+                rkTarget = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(REGISTRY_KEY);
+                if (rkTarget == null)
                 {
                     return false;
                 }
             }
-
+            rkTarget.Close();
 
             return true;
         }

@@ -22,8 +22,9 @@ namespace RhinoNestKernel.Tests
             string path = Path.GetTempFileName();
             Assert.True(HpglExporter.ExportHpgl(path, new[] { Poly(0, 0, 1, 2), Rect(0, 0, 1, 1) }, 10f));
 
-            var expected = new[] { "IN;", "SP1;", "PU;", "VS10;", "PU;", "PD;", "PA0,0;", "PA40,80;", "PD;",
-                "PU;", "PD;", "PA0,0;", "PA40,0;", "PA40,40;", "PA0,40;", "PA0,0;", "PD;" };
+            // The pen goes down only at each curve's first point and up again at its end.
+            var expected = new[] { "IN;", "SP1;", "PU;", "VS10;", "PU;", "PA0,0;", "PD;", "PA40,80;", "PU;",
+                "PU;", "PA0,0;", "PD;", "PA40,0;", "PA40,40;", "PA0,40;", "PA0,0;", "PU;" };
             Assert.Equal(expected, File.ReadAllLines(path));
             File.Delete(path);
             Assert.False(HpglExporter.ExportHpgl(path, null, 10f));
@@ -37,7 +38,7 @@ namespace RhinoNestKernel.Tests
             doc.Objects.Select(new[] { other });
             RhinoApp.ClearCommandHistoryWindow();
 
-            DxfSelector.ExportSelectedDxf("parts.dxf", new List<Guid> { a, b });
+            Assert.True(DxfSelector.ExportSelectedDxf("parts.dxf", new List<Guid> { a, b }));
             Assert.Equal(new[] { a, b }, doc.Objects.GetSelectedObjects(false, false).Select(o => o.Id));
             Assert.NotEmpty(RhinoApp.CommandHistoryWindowText.Trim());
         }

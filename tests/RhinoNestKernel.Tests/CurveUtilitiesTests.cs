@@ -68,6 +68,17 @@ namespace RhinoNestKernel.Tests
         }
 
         [Fact]
+        public void GapIsMeasuredAlongTheLengthOfAScaledCurve()
+        {
+            NewDoc();
+            // Scaling keeps the curve's domain, so its parameters are no longer lengths.
+            var scaled = Poly(0, 0, 10, 0);
+            scaled.Transform(Transform.Scale(Point3d.Origin, 10));
+            Assert.True(CurveUtilities.SplitCurveAroundPoint(scaled, new Point3d(80, 0, 0), 10, out Curve[] pieces));
+            Assert.Equal(new[] { 10.0, 75.0, 15.0 }, pieces.Select(p => Math.Round(p.GetLength(), 6)));
+        }
+
+        [Fact]
         public void OutlineIsOffsetToBothSides()
         {
             NewDoc();

@@ -123,12 +123,28 @@ namespace RhinoNestKernel.Tests
         }
 
         [Fact]
+        public void RegistryStoreKeepsMachineValuesInTheMachineHive()
+        {
+            string name = "machine-" + Guid.NewGuid();
+            Assert.True(RegistryStore.SetRegistryValueWithMachineCheck(name, "7"));
+            Assert.Equal("7", RegistryStore.GetMachineRegistryValue(name));
+            Assert.Equal(string.Empty, RegistryStore.GetUserRegistryValue(name));
+        }
+
+        [Fact]
         public void EnvironmentChecksReadTheDebugFlag()
         {
             Environment.SetEnvironmentVariable("TDMDEBUG", "1");
             Assert.True(EnvironmentChecks.HasEnvironmentFlag);
             Environment.SetEnvironmentVariable("TDMDEBUG", null);
             Assert.False(EnvironmentChecks.HasEnvironmentFlag);
+        }
+
+        [Fact]
+        public void WritePermissionNeedsADirectoryThatTakesAFile()
+        {
+            Assert.True(EnvironmentChecks.HasWritePermission(Path.GetTempPath()));
+            Assert.False(EnvironmentChecks.HasWritePermission(folder));
         }
 
         [Theory]
