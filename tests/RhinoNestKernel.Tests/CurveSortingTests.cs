@@ -74,6 +74,22 @@ namespace RhinoNestKernel.Tests
         }
 
         [Fact]
+        public void ObjectInTwoGroupsGoesToOnePartOnly()
+        {
+            var doc = NewDoc();
+            Guid shared = Add(Rect(0, 0, 10, 10)), a = Add(Rect(2, 2, 4, 4)), b = Add(Rect(5, 5, 8, 8)), c = Add(Rect(20, 0, 30, 10));
+            int large = doc.Groups.Add(), small = doc.Groups.Add();
+            foreach (var id in new[] { shared, a, b })
+                doc.Groups.AddToGroup(large, id);
+            doc.Groups.AddToGroup(small, shared);
+            doc.Groups.AddToGroup(small, c);
+
+            var sorter = new GroupSorter(new[] { shared, a, b, c });
+            Assert.True(sorter.SortGroups());
+            Assert.Equal(new[] { shared, a, b }, Assert.Single(sorter.GroupObjects).SubObjectsIds);
+        }
+
+        [Fact]
         public void GroupWithoutClosedCurveGivesNoPart()
         {
             var doc = NewDoc();

@@ -182,6 +182,14 @@ namespace RhinoNestKernel.Tests
             var part = Assert.Single(sorter.Result);
             Assert.Equal(new[] { box, text, dot, hatch }, part.SubObjectsIds);
             AssertBox(part.ExternalCurve.GetBoundingBox(true), 0, 0, 10, 20);
+
+            // The curve sorter takes the text as a 2D object of its own and draws it with the part.
+            var outline = Add(Rect(0, 0, 10, 20));
+            var curveSorter = new OrganizeCurves(new List<Guid> { outline }, new List<Guid> { text });
+            Assert.Equal(CheckCurvesResult.OK, curveSorter.Sort());
+            part = Assert.Single(curveSorter.Result);
+            Assert.Equal(new[] { outline, text }, part.SubObjectsIds);
+            Assert.Equal(2, part.GetCurvesAndColorForPreview().Count);
         }
 
         [Fact]

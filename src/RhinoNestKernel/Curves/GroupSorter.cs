@@ -73,8 +73,9 @@ namespace RhinoNestKernel.Curves {
             var members = RhinoDoc.ActiveDoc.Objects.FindByGroup(groupIndex);
             int selectedCount = members.Count(member => _inputIds.Contains(member.Id));
 
-            // A group is used only when every one of its members is in the input.
-            if (members.Length != selectedCount) {
+            // A group is used only when every one of its members is in the input, and none of
+            // them is already in the part of another group.
+            if (members.Length != selectedCount || members.Any(member => UsedGuids.Contains(member.Id))) {
                 return;
             }
 

@@ -225,6 +225,15 @@ namespace RhinoNestKernel.Curves
                 {
                     var obj = CurveUtilities.GetObjectAnchorPoint(id);
 
+                    // A 2D object not yet stored is stored as its curves, so BuildResult finds its
+                    // polylines; one that gives none is stored with an empty list.
+                    if (!_polylines.ContainsKey(id))
+                    {
+                        CurveUtilities.ExplodeToCurves(RhinoDoc.ActiveDoc.Objects.Find(id)?.Geometry, out var curves);
+                        _curves.Add(id, curves);
+                        _polylines.Add(id, CurveUtilities.CurvesToPolylines(curves) ?? new List<Polyline>());
+                    }
+
                     // No break: a 2D object whose anchor lies in overlapping outlines joins each
                     // of them.
                     foreach (var item in _nodes)

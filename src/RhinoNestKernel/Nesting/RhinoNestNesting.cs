@@ -271,8 +271,8 @@ namespace RhinoNestKernel.Nesting
                         PointF[] vertices = obj.ExternalPolylinePointFArray;
 
                         // Holds x,y pairs in a fixed buffer of 2000 doubles. The loop stops once
-                        // 1998 values are written, so at most 999 vertices are copied;
-                        // vertices.Length is still passed as the count.
+                        // 1998 values are written, so at most 999 vertices are copied, and the
+                        // count passed is the number copied.
                         double[] punts = new double[2000];
                         int tt = 0;
 
@@ -291,7 +291,7 @@ namespace RhinoNestKernel.Nesting
                            (int)obj.Parameters.Orientation,
                            obj.Parameters.Priority,
                            (int)obj.Parameters.Criterion,
-                           vertices.Length) { punts = punts };
+                           tt / 2) { punts = punts };
 
                         master.Add(det);
                     }
@@ -331,9 +331,9 @@ namespace RhinoNestKernel.Nesting
                 var kol = 0;
                
                 // The engine writes results into this managed buffer through a ref to element 0.
-                // Only the first kol entries are copied out. With no remaining copies the array is
-                // empty, and thr2[0] throws; the exception handler then returns false.
-                var thr2 = new ResultKernel[RhinoNestObject.TotalRemainingCopies(Objects.ToArray())];
+                // Only the first kol entries are copied out. The buffer keeps one slot even with
+                // no remaining copies, so that element 0 exists.
+                var thr2 = new ResultKernel[Math.Max(1, RhinoNestObject.TotalRemainingCopies(Objects.ToArray()))];
                 if (m_BackgroundWorker.CancellationPending)
                     return false;
 

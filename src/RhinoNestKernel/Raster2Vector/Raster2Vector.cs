@@ -18,6 +18,7 @@ namespace RhinoNestKernel.Raster2Vector
         private bool useCurveFitting;
         private List<Curve> curveList;       //矢量化后生成的曲线
         string imageFilePath;
+        string tempImagePath;  //上次保存的临时图片
         ArrayList pathGroups;  //存储矢量曲线的点
         bool[,] pixelGrid;  //存储图片的像素
         Mesh meshCache;
@@ -55,6 +56,9 @@ namespace RhinoNestKernel.Raster2Vector
             if (!LicenseGate.IsLicensed)
               throw new LicenseException();
             Bitmap = new Bitmap(bmp);
+            // The longest side maps to 100, as in the other constructors.
+            if (Bitmap.Width > Bitmap.Height) scaleFactor = 100.0 / Bitmap.Width;
+            else scaleFactor = 100.0 / Bitmap.Height;
             MyInit();
         }
         public event EventHandler OnCompute {
@@ -71,15 +75,17 @@ namespace RhinoNestKernel.Raster2Vector
         /// </summary>
         public Bitmap Bitmap {
             get { return currentBitmap; }
-            // Every assignment saves the image to a fresh temp file, and Compute and UpdateBBOX
-            // reload from imageFilePath. The in-memory bitmap is therefore not what gets
-            // vectorised unless it has been saved first.
+            // Every assignment saves the image to a fresh temp file, deletes the one saved before,
+            // and Compute and UpdateBBOX reload from imageFilePath. The in-memory bitmap is
+            // therefore not what gets vectorised unless it has been saved first.
             set {
                 var path = GetTmpImagePath();
                 currentBitmap = value;
                 try {
                     //先保存到临时位置
                     currentBitmap.Save(path);
+                    if (tempImagePath != null) System.IO.File.Delete(tempImagePath);
+                    tempImagePath = path;
                     imageFilePath = path;
                     UpdateBBOX();
                 }
@@ -176,7 +182,14 @@ namespace RhinoNestKernel.Raster2Vector
             Vectorizer.Tolerance = toleranceValue;
             Vectorizer.UseCurveFitting = useCurveFitting;
             //载入图像，对图片进行预处理
-            Bitmap = new Bitmap(imageFilePath);
+            // The picture is copied, with its resolution, and its file released before the Bitmap
+            // setter deletes the temp file it may come from.
+            Bitmap picture;
+            using (var loaded = new Bitmap(imageFilePath)) {
+                picture = new Bitmap(loaded);
+                picture.SetResolution(loaded.HorizontalResolution, loaded.VerticalResolution);
+            }
+            Bitmap = picture;
             // Cleaning keeps the picture's pixel grid, so point coordinates come back in pixels;
             // each point is multiplied by factor here and every curve is then scaled by 1/factor,
             // which leaves it in pixel units. SmoothFactor must therefore be non-zero.
@@ -255,8 +268,10 @@ namespace RhinoNestKernel.Raster2Vector
                     }
                     if (k > 0 && gp != null && tmpgp != null) {
                         gp.AddPath(tmpgp, false);
+                        tmpgp.Dispose();
                     }
                 }
+                gp?.Dispose();
             }
             if (curveList != null) {
                 //镜像下边
@@ -318,7 +333,8 @@ namespace RhinoNestKernel.Raster2Vector
             // The mesh and bounds stay stale or null when the file is gone. In that case MeshImage
             // can return null.
             if (!System.IO.File.Exists(imageFilePath)) return;
-            var size = BitmapHelper.ConvertPixelToPlane(new Bitmap(imageFilePath));
+            using var picture = new Bitmap(imageFilePath);
+            var size = BitmapHelper.ConvertPixelToPlane(picture);
             // The box is centred on the origin in plane units, which matches the translation
             // applied to the curves in Compute.
             bounds = new BoundingBox(size.Width / -2.0, size.Height / -2.0, 0, size.Width / 2.0, size.Height / 2.0, 0);

@@ -89,6 +89,8 @@ namespace RhinoNestKernel.Remap
             foreach (Guid id in InputIds)
                 InputGeometry.Add(RhinoDoc.ActiveDoc.Objects.Find(id)?.Geometry);
             SetObjects(InputGeometry);
+            // SetObjects clears InputIds, so the ids are stored again.
+            this.InputIds = inputIds;
         }
         public void SetObjects(List<GeometryBase> inputGeometry)
         {
