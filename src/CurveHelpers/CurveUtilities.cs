@@ -502,7 +502,7 @@ namespace CurveHelpers
             // result is trusted to be non-null, because Any is called on it.
             if (!MeshOutlineCurves(mesh, out curves) || curves == null || !curves.Any<Curve>())
             {
-                curves = RhinoNestKernel.Tools.ExtensionMethods.c5a3e9797a86acd25e78142cc99c59872(brep).ToList<Curve>();
+                curves = RhinoNestKernel.Tools.ExtensionMethods.GetOutlineCurves(brep).ToList<Curve>();
             }
             return curves.Any<Curve>();
         }

@@ -68,28 +68,28 @@ namespace CurveHelpers
                 return false;
             }
 
-            var m_line = curve.ToPolyline(0, 0, 0, 0, 0, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, 0, 0, true);
+            var polylineCurve = curve.ToPolyline(0, 0, 0, 0, 0, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance, 0, 0, true);
 
-            if (m_line == null)
+            if (polylineCurve == null)
             {
                 return false;
             }
 
-            Polyline pting;
-            var faa = m_line.TryGetPolyline(out pting);
+            Polyline polyline;
+            polylineCurve.TryGetPolyline(out polyline);
 
-            if (pting == null)
+            if (polyline == null)
             {
                 return false;
             }
 
             strList.Add("PU;");
-            strList.Add(string.Format("PA{0},{1};", Convert.ToInt32(pting[0].X / factor), Convert.ToInt32(pting[0].Y / factor)));
+            strList.Add(string.Format("PA{0},{1};", Convert.ToInt32(polyline[0].X / factor), Convert.ToInt32(polyline[0].Y / factor)));
             strList.Add("PD;");
 
-            for (int i = 1; i < pting.Count; i++)
+            for (int i = 1; i < polyline.Count; i++)
             {
-                strList.Add(string.Format("PA{0},{1};", Convert.ToInt32(pting[i].X / factor), Convert.ToInt32(pting[i].Y / factor)));
+                strList.Add(string.Format("PA{0},{1};", Convert.ToInt32(polyline[i].X / factor), Convert.ToInt32(polyline[i].Y / factor)));
 
             }
             strList.Add("PU;");

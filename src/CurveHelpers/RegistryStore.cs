@@ -52,7 +52,7 @@ namespace CurveHelpers
         /// <param name="keyName"></param>
         /// <param name="keyValue"></param>
         /// <returns></returns>
-        internal static bool SetRegistryValueWithMachineCheck(string keyName, string keyValue)
+        internal static bool SetMachineRegistryValue(string keyName, string keyValue)
         {
             // just if is null
             if (string.IsNullOrEmpty(keyValue))

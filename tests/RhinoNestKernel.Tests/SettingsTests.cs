@@ -126,7 +126,7 @@ namespace RhinoNestKernel.Tests
         public void RegistryStoreKeepsMachineValuesInTheMachineHive()
         {
             string name = "machine-" + Guid.NewGuid();
-            Assert.True(RegistryStore.SetRegistryValueWithMachineCheck(name, "7"));
+            Assert.True(RegistryStore.SetMachineRegistryValue(name, "7"));
             Assert.Equal("7", RegistryStore.GetMachineRegistryValue(name));
             Assert.Equal(string.Empty, RegistryStore.GetUserRegistryValue(name));
         }

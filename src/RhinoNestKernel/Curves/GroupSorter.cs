@@ -42,20 +42,20 @@ namespace RhinoNestKernel.Curves {
                     // An object in several groups counts for the group with most members only.
                     if (rhObj.GroupCount != 0) {
 
-                        int highestn = 0, current_group = -1;
-                        var ints = rhObj.Attributes.GetGroupList();
+                        int largestCount = 0, largestGroup = -1;
+                        var groupList = rhObj.Attributes.GetGroupList();
 
-                        foreach (var n in ints) {
+                        foreach (var n in groupList) {
                             int groupObjCount = RhinoDoc.ActiveDoc.Groups.GroupObjectCount(n);
 
-                            if (groupObjCount > highestn) {
-                                highestn = groupObjCount;
-                                current_group = n;
+                            if (groupObjCount > largestCount) {
+                                largestCount = groupObjCount;
+                                largestGroup = n;
                             }
                         }
 
-                        if (current_group != -1) {
-                            groups.Add(current_group);
+                        if (largestGroup != -1) {
+                            groups.Add(largestGroup);
                         }
                     }
                 }
@@ -79,12 +79,12 @@ namespace RhinoNestKernel.Curves {
                 return;
             }
 
-            List<Guid> ofsomething = new List<Guid>();
+            List<Guid> otherMemberIds = new List<Guid>();
             List<Tuple<Guid, Curve, double>> closedCurves = new List<Tuple<Guid, Curve, double>>();
 
             foreach (var item in members) {
                 if (item.ObjectType != ObjectType.Curve) {
-                    ofsomething.Add(item.Id);
+                    otherMemberIds.Add(item.Id);
 
                 } else {
 
@@ -94,7 +94,7 @@ namespace RhinoNestKernel.Curves {
                         // The key is the squared bounding-box diagonal, not true area.
                         closedCurves.Add(new Tuple<Guid, Curve, double>(item.Id, curve, curve.GetBoundingBox(true).Diagonal.SquareLength));
                     } else {
-                        ofsomething.Add(item.Id);
+                        otherMemberIds.Add(item.Id);
                     }
                 }
             }
@@ -104,7 +104,7 @@ namespace RhinoNestKernel.Curves {
             // A group with no closed curve ends here only when every member is a non-curve or open
             // curve.
             if (closedCurves.Count == 0)
-                if (ofsomething.Count == members.Length)
+                if (otherMemberIds.Count == members.Length)
                     return;
 
             var ids = new List<Guid>();

@@ -223,7 +223,7 @@ namespace RhinoNestKernel.Curves
             {
                 foreach (var id in _objects2D)
                 {
-                    var obj = CurveUtilities.GetObjectAnchorPoint(id);
+                    var anchor = CurveUtilities.GetObjectAnchorPoint(id);
 
                     // A 2D object not yet stored is stored as its curves, so BuildResult finds its
                     // polylines; one that gives none is stored with an empty list.
@@ -238,7 +238,7 @@ namespace RhinoNestKernel.Curves
                     // of them.
                     foreach (var item in _nodes)
                     {
-                        if (item.Boundary.Contains(obj) != PointContainment.Outside)
+                        if (item.Boundary.Contains(anchor) != PointContainment.Outside)
                         {
                             if (item.ContainedObjectIds == null)
                                 item.ContainedObjectIds = new List<Guid>();

@@ -26,7 +26,7 @@ namespace RhinoNestKernel.Licensing
     /// here. The method takes no input, and its only effects are on the items and text of
     /// countryCombo. It can be called again at any time, because it starts by emptying the control.
     /// </summary>
-    private void PopulateLicenseCombo()
+    private void PopulateCountryCombo()
     {
       // Clearing comes first so that a second call replaces the list instead of appending another
       // 238 entries after the old ones. The typed text is reset too. Otherwise a value left from

@@ -204,7 +204,7 @@ namespace RhinoNestKernel.Licensing
         /// </summary>
         private void OnFormLoad(object sender, EventArgs e)
         {
-            PopulateLicenseCombo();
+            PopulateCountryCombo();
             RefreshDialog();
             string strTrialMode = RegistryStore.GetUserRegistryValue(StringResources.ReadString(11081));
             if (!string.IsNullOrEmpty(strTrialMode))

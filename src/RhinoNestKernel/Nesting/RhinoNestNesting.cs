@@ -36,7 +36,7 @@ namespace RhinoNestKernel.Nesting
         private extern static void setsheet(NestingSheetData sheet);
 
         [DllImport(@"x64\RhinoNestKernel.dll", EntryPoint = "SetObject", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
-        private extern static void SetObject([MarshalAs(UnmanagedType.Struct)] NestingObjectsWrapper DetailMO, int index);
+        private extern static void SetObject([MarshalAs(UnmanagedType.Struct)] NestingObjectsWrapper nestingObject, int index);
 
 
         [DllImport(@"x64\RhinoNestKernel.dll", EntryPoint = "CleanObjects", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
@@ -46,13 +46,13 @@ namespace RhinoNestKernel.Nesting
         private extern static void SetCriterion(int method, int inerregion);
 
         /// <summary>
-        /// Fills the array starting at thr1 with placements and writes their count to koltr; the
-        /// callback is invoked during the run.
+        /// Fills the array starting at firstResult with placements and writes their count to
+        /// resultCount; the callback is invoked during the run.
         /// </summary>
         [DllImport(@"x64\RhinoNestKernel.dll", EntryPoint = "allocation", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
         private extern static int allocation(
-            ref ResultKernel thr1,
-            ref int koltr,
+            ref ResultKernel firstResult,
+            ref int resultCount,
             double precision,
             int timeout,
             CallbackSafe procedure
@@ -71,7 +71,7 @@ namespace RhinoNestKernel.Nesting
         private extern static void dllreset();
 
         [DllImport(@"x64\RhinoNestKernel.dll", EntryPoint = "getcrashinfo", ExactSpelling = true, CharSet = CharSet.Ansi, SetLastError = true)]
-        private extern static void getcrashinfo(ref int thr1);
+        private extern static void getcrashinfo(ref int crashInfo);
 
         #endregion
 
@@ -247,17 +247,17 @@ namespace RhinoNestKernel.Nesting
         /// Returns false on cancellation or on an exception; the exception is shown in a message
         /// box rather than rethrown.
         /// </summary>
-        private bool Nest(ref ResultKernel[] thr1, CallbackSafe callBack)
+        private bool Nest(ref ResultKernel[] variants, CallbackSafe callBack)
         {
             RhinoNestObject.ApplyIds(Objects);
             try
             {
-                thr1 = null;
+                variants = null;
                 // Clears the engine's state from any earlier run before the new sheet and objects
                 // are loaded.
                 dllreset();
 
-                List<NestingObjectsWrapper> master = new List<NestingObjectsWrapper>();
+                List<NestingObjectsWrapper> wrappers = new List<NestingObjectsWrapper>();
 
                 foreach (RhinoNestObject obj in Objects)
                 {
@@ -273,27 +273,27 @@ namespace RhinoNestKernel.Nesting
                         // Holds x,y pairs in a fixed buffer of 2000 doubles. The loop stops once
                         // 1998 values are written, so at most 999 vertices are copied, and the
                         // count passed is the number copied.
-                        double[] punts = new double[2000];
-                        int tt = 0;
+                        double[] coordinates = new double[2000];
+                        int valueCount = 0;
 
                         foreach (PointF p in vertices)
                         {
-                            punts[tt] = p.X;
-                            punts[tt + 1] = p.Y;
-                            tt += 2;
+                            coordinates[valueCount] = p.X;
+                            coordinates[valueCount + 1] = p.Y;
+                            valueCount += 2;
 
-                            if (tt > 1997)
+                            if (valueCount > 1997)
                                 break;
                         }
 
-                        var det = new NestingObjectsWrapper(obj.Parameters.Id,
+                        var wrapper = new NestingObjectsWrapper(obj.Parameters.Id,
                            obj.Parameters.RemainingCopies,
                            (int)obj.Parameters.Orientation,
                            obj.Parameters.Priority,
                            (int)obj.Parameters.Criterion,
-                           tt / 2) { punts = punts };
+                           valueCount / 2) { punts = coordinates };
 
-                        master.Add(det);
+                        wrappers.Add(wrapper);
                     }
                 }
 
@@ -317,9 +317,9 @@ namespace RhinoNestKernel.Nesting
 
                 CleanObjects();
 
-                for (int i = 0; i <= master.Count - 1; i++)
+                for (int i = 0; i <= wrappers.Count - 1; i++)
                 {
-                    SetObject(master[i], i);
+                    SetObject(wrappers[i], i);
                 }
 
                 dllinit((float)Parameters.DistanceItemToItem, (float)Parameters.DistanceItemToSheet, Parameters.LimitVariants, m_Path);
@@ -328,27 +328,27 @@ namespace RhinoNestKernel.Nesting
                 var crit = Parameters.Criterion;
                 var inerregion = 1;
                 SetCriterion((int)crit, inerregion);                
-                var kol = 0;
+                var resultCount = 0;
                
                 // The engine writes results into this managed buffer through a ref to element 0.
-                // Only the first kol entries are copied out. The buffer keeps one slot even with
+                // Only the first resultCount entries are copied out. The buffer keeps one slot even with
                 // no remaining copies, so that element 0 exists.
-                var thr2 = new ResultKernel[Math.Max(1, RhinoNestObject.TotalRemainingCopies(Objects.ToArray()))];
+                var buffer = new ResultKernel[Math.Max(1, RhinoNestObject.TotalRemainingCopies(Objects.ToArray()))];
                 if (m_BackgroundWorker.CancellationPending)
                     return false;
 
                 // The delegate is also held in the local procedure in DoWork while this call
                 // blocks.
-                var res = allocation(ref thr2[0], ref kol, Parameters.DistancePrecision, Parameters.TimeOut, callBack);
+                allocation(ref buffer[0], ref resultCount, Parameters.DistancePrecision, Parameters.TimeOut, callBack);
 
                 if (m_BackgroundWorker.CancellationPending)
                     return false;
 
-                // Trims the result to the count reported by the engine; for example, if kol is 7
-                // out of a 10-slot buffer, 7 variants are kept.
-                thr1 = new ResultKernel[kol];
-                for (int gk = 0; gk < kol; gk++)
-                    thr1[gk] = thr2[gk];  
+                // Trims the result to the count reported by the engine; for example, if resultCount
+                // is 7 out of a 10-slot buffer, 7 variants are kept.
+                variants = new ResultKernel[resultCount];
+                for (int i = 0; i < resultCount; i++)
+                    variants[i] = buffer[i];  
 
                 if (m_BackgroundWorker.CancellationPending)
                     return false;

@@ -121,21 +121,21 @@ namespace RhinoNestKernel.Nesting
             {
                 if (_externalPolylinePointFArray == null)
                 {
-                    List<PointF> GetList = new List<PointF>();
+                    List<PointF> points = new List<PointF>();
                     foreach (var pt in ExternalPolyline)
                     {
-                        GetList.Add(new PointF((float)pt.X, (float)pt.Y));
+                        points.Add(new PointF((float)pt.X, (float)pt.Y));
                     }
 
                     // This assignment is overwritten a few lines later, so fewer than three points
                     // still produce an array.
-                    if (GetList.Count < 3)
+                    if (points.Count < 3)
                         _externalPolylinePointFArray = null;
 
-                    if (GetList.First() == GetList.Last())
-                        GetList.Remove(GetList.Last());
+                    if (points.First() == points.Last())
+                        points.Remove(points.Last());
 
-                    _externalPolylinePointFArray = GetList.ToArray();
+                    _externalPolylinePointFArray = points.ToArray();
                 }
                 return _externalPolylinePointFArray;
             }
@@ -158,24 +158,24 @@ namespace RhinoNestKernel.Nesting
         }
 
 
-        public static int TotalCopies(RhinoNestObject[] objectes)
+        public static int TotalCopies(RhinoNestObject[] objects)
         {
-            return objectes.Sum(x => x.Parameters.Copies);
+            return objects.Sum(x => x.Parameters.Copies);
         }
-        public static int TotalRemainingCopies(RhinoNestObject[] objectes)
+        public static int TotalRemainingCopies(RhinoNestObject[] objects)
         {
-            return objectes.Sum(x => x.Parameters.RemainingCopies);
+            return objects.Sum(x => x.Parameters.RemainingCopies);
         }
         /// <summary>
         /// Numbers the objects in list order starting at 1, so three objects get the ids 1, 2 and
         /// 3.
         /// </summary>
-        public static void ApplyIds(List<RhinoNestObject> objectes)
+        public static void ApplyIds(List<RhinoNestObject> objects)
         {
             var temp = 1;
-            for (int i = 0; i < objectes.Count; i++)
+            for (int i = 0; i < objects.Count; i++)
             {
-                objectes[i].Parameters.Id = temp;
+                objects[i].Parameters.Id = temp;
                 temp += 1;
             }
         }
@@ -183,12 +183,12 @@ namespace RhinoNestKernel.Nesting
         /// Moves each sub-object in the active document and returns the ids it reports, in
         /// sub-object order. A group part gets a new document group holding all the moved objects.
         /// </summary>
-        public static List<Guid> Transform(RhinoNestObject objectes, Transform xform)
+        public static List<Guid> Transform(RhinoNestObject rhinoNestObject, Transform xform)
         {
             List<Guid> outputList = new List<Guid>();
 
-            int groupIndex = objectes.IsGroup ? RhinoDoc.ActiveDoc.Groups.Add() : -1;
-            foreach (var subObjId in objectes.SubObjectsIds)
+            int groupIndex = rhinoNestObject.IsGroup ? RhinoDoc.ActiveDoc.Groups.Add() : -1;
+            foreach (var subObjId in rhinoNestObject.SubObjectsIds)
             {
                 Guid outId = RhinoDoc.ActiveDoc.Objects.Transform(subObjId, xform, false);
                 outputList.Add(outId);
@@ -210,9 +210,9 @@ namespace RhinoNestKernel.Nesting
 
             List<Polyline> polylines = CurveUtilities.CurvesToPolylines(new List<Curve> { curve });
 
-            Dictionary<Guid, List<Polyline>> _polylines = new Dictionary<Guid, List<Polyline>>();
-            _polylines.Add(id, polylines);
-            rhinoNestObject = new RhinoNestObject(curve, new List<Guid> { id }, _polylines);
+            Dictionary<Guid, List<Polyline>> polylinesById = new Dictionary<Guid, List<Polyline>>();
+            polylinesById.Add(id, polylines);
+            rhinoNestObject = new RhinoNestObject(curve, new List<Guid> { id }, polylinesById);
 
             return rhinoNestObject.IsValid();
         }
@@ -227,9 +227,9 @@ namespace RhinoNestKernel.Nesting
             List<Polyline> polylines =
             CurveUtilities.CurvesToPolylines(new List<Curve> { curve });
 
-            Dictionary<Guid, List<Polyline>> _polylines = new Dictionary<Guid, List<Polyline>>();
-            _polylines.Add(id, polylines);
-            rhinoNestObject = new RhinoNestObject(curve, new List<Guid> { id }, _polylines);
+            Dictionary<Guid, List<Polyline>> polylinesById = new Dictionary<Guid, List<Polyline>>();
+            polylinesById.Add(id, polylines);
+            rhinoNestObject = new RhinoNestObject(curve, new List<Guid> { id }, polylinesById);
 
             return rhinoNestObject.IsValid();
         }
@@ -244,9 +244,9 @@ namespace RhinoNestKernel.Nesting
             List<Polyline> polylines =
             CurveUtilities.CurvesToPolylines(new List<Curve> { curve });
 
-            Dictionary<Guid, List<Polyline>> _polylines = new Dictionary<Guid, List<Polyline>>();
-            _polylines.Add(id, polylines);
-            rhinoNestObject = new RhinoNestObject(curve, new List<Guid> { id }, _polylines);
+            Dictionary<Guid, List<Polyline>> polylinesById = new Dictionary<Guid, List<Polyline>>();
+            polylinesById.Add(id, polylines);
+            rhinoNestObject = new RhinoNestObject(curve, new List<Guid> { id }, polylinesById);
 
             return rhinoNestObject.IsValid();
         }
@@ -262,9 +262,9 @@ namespace RhinoNestKernel.Nesting
             List<Polyline> polylines =
             CurveUtilities.CurvesToPolylines(new List<Curve> { curve });
 
-            Dictionary<Guid, List<Polyline>> _polylines = new Dictionary<Guid, List<Polyline>>();
-            _polylines.Add(id, polylines);
-            rhinoNestObject = new RhinoNestObject(curve, new List<Guid> { id }, _polylines);
+            Dictionary<Guid, List<Polyline>> polylinesById = new Dictionary<Guid, List<Polyline>>();
+            polylinesById.Add(id, polylines);
+            rhinoNestObject = new RhinoNestObject(curve, new List<Guid> { id }, polylinesById);
 
             return rhinoNestObject.IsValid();
         }
@@ -349,13 +349,13 @@ namespace RhinoNestKernel.Nesting
         /// </summary>
         public static RhinoNestObject[] GetRhinoNestObjectsByIndices(RhinoNestObject[] allRhinoNestObjects, int[] indices)
         {
-            List<RhinoNestObject> _nestObjectsSelected = new List<RhinoNestObject>();
+            List<RhinoNestObject> selectedObjects = new List<RhinoNestObject>();
             foreach (var index in indices)
             {
                 if (index < allRhinoNestObjects.Length)
-                    _nestObjectsSelected.Add(allRhinoNestObjects[index]);
+                    selectedObjects.Add(allRhinoNestObjects[index]);
             }
-            return _nestObjectsSelected.ToArray();
+            return selectedObjects.ToArray();
         }
 
 
@@ -385,20 +385,20 @@ namespace RhinoNestKernel.Nesting
                 {
                     // With no stored polylines, the outer curve is shown in the colour of the
                     // first sub-object.
-                    var add = RhinoDoc.ActiveDoc.Objects.Find(SubObjectsIds[0]);
+                    var rhinoObject = RhinoDoc.ActiveDoc.Objects.Find(SubObjectsIds[0]);
                     var polys = CurveUtilities.CurvesToPolylines(new Curve[] { _externalCurve });
-                    _curvesAndColorForPreview.Add(polys, add.Attributes.ObjectColor);
+                    _curvesAndColorForPreview.Add(polys, rhinoObject.Attributes.ObjectColor);
                 }
                 else
                 {
                     foreach (var subObjId in SubObjectsIds)
                     {
-                        var add = RhinoDoc.ActiveDoc.Objects.Find(subObjId);
+                        var rhinoObject = RhinoDoc.ActiveDoc.Objects.Find(subObjId);
                         // Every sub-object id must be a key in the polyline map, or the indexer
                         // throws.
                         if (!_curvesAndColorForPreview.ContainsKey(_allPolylines[subObjId]))
                         {
-                            _curvesAndColorForPreview.Add(_allPolylines[subObjId], add.Attributes.ObjectColor);
+                            _curvesAndColorForPreview.Add(_allPolylines[subObjId], rhinoObject.Attributes.ObjectColor);
                         }
                     }
                 }

@@ -8,9 +8,9 @@ namespace RhinoNestKernel.Nesting
     {
         #region Private members
 
-        private  int                                treeQuantity;
+        private  int                                copies;
 
-        private int                                 usedTreeQuantity;
+        private int                                 remainingCopies;
 
         private ObjectCriterion                     criterion;
 
@@ -31,8 +31,8 @@ namespace RhinoNestKernel.Nesting
         public RhinoNestObjectParameters(RhinoNestObjectParameters parameters)
         {
             this.Id = parameters.Id;
-            this.treeQuantity           = parameters.Copies;
-            this.usedTreeQuantity           = parameters.RemainingCopies;
+            this.copies           = parameters.Copies;
+            this.remainingCopies           = parameters.RemainingCopies;
             this.Priority                   = parameters.Priority;
             this.Orientation                = parameters.Orientation;
             this.Criterion                  = parameters.Criterion;
@@ -77,8 +77,8 @@ namespace RhinoNestKernel.Nesting
             // -1 stands for an id not yet assigned; ApplyIds is called before nesting.
             this.Id = -1;
 
-            this.treeQuantity = copies;
-            this.usedTreeQuantity = this.treeQuantity;
+            this.copies = copies;
+            this.remainingCopies = this.copies;
 
             this.Priority = priority;
             this.Orientation = orientation;
@@ -128,13 +128,13 @@ namespace RhinoNestKernel.Nesting
         /// </summary>
         public int Copies
         {
-            get { return this.treeQuantity; }
+            get { return this.copies; }
             // Setting the total also resets the remaining count, so any earlier progress is
             // discarded.
             set
             {
-                this.treeQuantity = value;
-                this.usedTreeQuantity = value;
+                this.copies = value;
+                this.remainingCopies = value;
             }
         }
 
@@ -154,8 +154,8 @@ namespace RhinoNestKernel.Nesting
         public int RemainingCopies
         {
             // No range check is done; Nest only sends parts whose value is 1 or more.
-            get { return this.usedTreeQuantity; }
-            set { this.usedTreeQuantity = value; }
+            get { return this.remainingCopies; }
+            set { this.remainingCopies = value; }
         }
 
         #endregion
@@ -168,7 +168,7 @@ namespace RhinoNestKernel.Nesting
         /// </summary>
         public void ResetRemainingCopies()
         {
-            this.usedTreeQuantity = this.treeQuantity;
+            this.remainingCopies = this.copies;
         }
 
         #endregion

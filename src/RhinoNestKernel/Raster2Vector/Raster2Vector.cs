@@ -30,7 +30,7 @@ namespace RhinoNestKernel.Raster2Vector
         public Raster2Vector() {
             if (!LicenseGate.IsLicensed)
               throw new LicenseException();
-            MyInit();
+            SetDefaults();
         }
         public Raster2Vector(string fileToLoad) {
             if (!LicenseGate.IsLicensed)
@@ -50,7 +50,7 @@ namespace RhinoNestKernel.Raster2Vector
             // The source bitmap is released once copied, so the file given is not kept open.
             bitmap.Dispose();
             imageFilePath = fileToLoad;
-            MyInit();
+            SetDefaults();
         }
         public Raster2Vector(Image bmp) {
             if (!LicenseGate.IsLicensed)
@@ -59,7 +59,7 @@ namespace RhinoNestKernel.Raster2Vector
             // The longest side maps to 100, as in the other constructors.
             if (Bitmap.Width > Bitmap.Height) scaleFactor = 100.0 / Bitmap.Width;
             else scaleFactor = 100.0 / Bitmap.Height;
-            MyInit();
+            SetDefaults();
         }
         public event EventHandler OnCompute {
             add { computeHandlers += value; }
@@ -318,7 +318,7 @@ namespace RhinoNestKernel.Raster2Vector
             var filename = Guid.NewGuid().ToString() + ".bmp";
             return System.IO.Path.Combine(System.IO.Path.GetTempPath(), filename);
         }
-        private void MyInit() {
+        private void SetDefaults() {
             // These are the defaults shared by all constructors. They apply before any property is
             // set.
             smoothFactorValue = 50;

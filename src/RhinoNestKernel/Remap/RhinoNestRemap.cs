@@ -251,11 +251,11 @@ namespace RhinoNestKernel.Remap
             return retVal;
         }
 
-        private static Plane GetMinimalBoundingPlane(Curve brep, bool createPlaneFromUpperPoints)
+        private static Plane GetMinimalBoundingPlane(Curve curve, bool minimizeX)
         {
-            if (brep == null)
+            if (curve == null)
                 return Plane.Unset;
-            Curve profile = brep.DuplicateCurve();
+            Curve profile = curve.DuplicateCurve();
 
             double angle = 0;
             double min = Double.MaxValue;
@@ -266,7 +266,7 @@ namespace RhinoNestKernel.Remap
             {
                 bool rotOK = profile.Rotate(RhinoMath.ToRadians(0.25), Plane.WorldXY.Normal, centroid);
                 BoundingBox bb = profile.GetBoundingBox(false);
-                double length = createPlaneFromUpperPoints ? bb.Max.X - bb.Min.X : bb.Max.Y - bb.Min.Y;
+                double length = minimizeX ? bb.Max.X - bb.Min.X : bb.Max.Y - bb.Min.Y;
                 if (length < min)
                 {
                     min = length;

@@ -9,7 +9,7 @@ namespace RhinoNestKernel.Tools
         /// The brep's outline: its naked edges, the ones that bound a single face, joined into
         /// as few curves as possible. A closed solid has no naked edge and gives none.
         /// </summary>
-        internal static Curve[] c5a3e9797a86acd25e78142cc99c59872(this Brep brep)
+        internal static Curve[] GetOutlineCurves(this Brep brep)
         {
             return Curve.JoinCurves(brep.DuplicateNakedEdgeCurves(true, true));
         }
