@@ -61,22 +61,21 @@ namespace CurveHelpers
                 return false;
             }
             List<Curve> outerCurves = new List<Curve>();
-            Curve[] array = curves as Curve[] ?? curveArray.ToArray<Curve>();
             // This is an O(n²) pairwise test. Each call to PlanarClosedCurveRelationship works in
             // WorldXY, so curves off that plane are judged by their projection.
-            for (int i = 0; i <= array.Count<Curve>() - 1; i++)
+            for (int i = 0; i <= curveArray.Count<Curve>() - 1; i++)
             {
-                Curve curve = array[i];
+                Curve curve = curveArray[i];
                 // Open curves can never count as outer, but they can still contain others through
                 // the relationship test below.
                 if (curve != null && curve.IsClosed)
                 {
                     bool isOuter = true;
-                    for (int j = 0; j <= array.Length - 1; j++)
+                    for (int j = 0; j <= curveArray.Length - 1; j++)
                     {
                         if (j != i)
                         {
-                            Curve other = array[j];
+                            Curve other = curveArray[j];
                             if (other != null &&
                                 Curve.PlanarClosedCurveRelationship(curve, other, Plane.WorldXY, RhinoDoc.ActiveDoc.ModelAbsoluteTolerance) == RegionContainment.AInsideB)
                             {
@@ -369,14 +368,10 @@ namespace CurveHelpers
                 return false;
             }
             // This builds a square of side 2 centred on the point, lying in a plane parallel to
-            // WorldXY. The two nullable intervals both end up as [-1,1].
-            Interval? interval = null;
-            Interval? interval2;
-            interval = (interval2 = new Interval?(new Interval(-1.0, 1.0)));
-            Interval? yInterval = interval2;
+            // WorldXY, with [-1,1] along both axes.
+            Interval interval = new Interval(-1.0, 1.0);
             Plane p = new Plane(point, Vector3d.XAxis, Vector3d.YAxis);
-            Interval? xInterval = interval;
-            Rectangle3d rectangle3d = new Rectangle3d(p, xInterval.Value, yInterval.Value);
+            Rectangle3d rectangle3d = new Rectangle3d(p, interval, interval);
             curves = new List<Curve>
             {
                 rectangle3d.ToNurbsCurve()
@@ -1275,10 +1270,8 @@ namespace CurveHelpers
                 {
                     return false;
                 }
-                Curve[] joinedOutside = Curve.JoinCurves(outsideList);
-                Curve[] joinedInside = Curve.JoinCurves(insideList);
-                outsideCurves = joinedOutside;
-                insideCurves = joinedInside;
+                outsideCurves = Curve.JoinCurves(outsideList);
+                insideCurves = Curve.JoinCurves(insideList);
                 return true;
             }
             catch
@@ -1298,11 +1291,10 @@ namespace CurveHelpers
             {
                 return false;
             }
-            TextEntity entity = new TextEntity();
-            entity.Text = text;
-            entity.TextHeight = height;
-            entity.Plane = Plane.WorldXY;
-            textEntity = entity;
+            textEntity = new TextEntity();
+            textEntity.Text = text;
+            textEntity.TextHeight = height;
+            textEntity.Plane = Plane.WorldXY;
             Curve[] exploded = textEntity.Explode();
             BoundingBox boundingBox = BoundingBox.Empty;
             if (exploded != null && exploded.Any<Curve>())
@@ -1563,10 +1555,7 @@ namespace CurveHelpers
                     mirrored.Transform(xform);
                     mirroredCurves.Add(mirrored);
                 }
-                Curve[] rejoined = Curve.JoinCurves(new List<Curve>(mirroredCurves));
-                List<Curve> result = new List<Curve>();
-                result.AddRange(rejoined);
-                curves = result;
+                curves = new List<Curve>(Curve.JoinCurves(mirroredCurves));
             }
             catch (Exception)
             {

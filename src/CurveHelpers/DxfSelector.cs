@@ -33,9 +33,9 @@ namespace CurveHelpers
             {
                 return false;
             }
-            var unSelCount = RhinoDoc.ActiveDoc.Objects.UnselectAll();
+            RhinoDoc.ActiveDoc.Objects.UnselectAll();
 
-            var selCount = RhinoDoc.ActiveDoc.Objects.Select(objIDList);
+            RhinoDoc.ActiveDoc.Objects.Select(objIDList);
 
             bool cmdResult = RhinoApp.RunScript(string.Format(Advanced.AddSomeCode("iifayokuppRuiayn{tqrisries~Lvoeliz{ipetQmLnioqwcDzo{OA~iiqssPrtupquQResusDnxtignnoembX{HCqoeaoqxLslmLluqtmftsioqoi{"), filename), false);
             return cmdResult;

@@ -24,7 +24,7 @@ namespace CurveHelpers
             // whether the AppDomain grants all of it. Full trust grants it whatever the file
             // system allows, so a file is then created in the directory and removed on close.
             var permissions = new PermissionSet(PermissionState.None);
-            IPermission permission = permissions.AddPermission(new FileIOPermission(FileIOPermissionAccess.Write, filedirectory));
+            permissions.AddPermission(new FileIOPermission(FileIOPermissionAccess.Write, filedirectory));
             if (!permissions.IsSubsetOf(AppDomain.CurrentDomain.PermissionSet))
                 return false;
             try

@@ -119,7 +119,7 @@ namespace CurveHelpers
 
             // The result of RunScript is not used; this method returns true even when the command
             // fails.
-            bool echo = RhinoApp.RunScript(cmd, false);
+            RhinoApp.RunScript(cmd, false);
 
             // true if did not throw exception
             return true;

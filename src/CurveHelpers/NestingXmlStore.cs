@@ -16,8 +16,8 @@ namespace CurveHelpers
     internal static class NestingXmlStore
     {
         /// <summary>
-        /// These key constants are not referenced by the shown code; the element names actually
-        /// written and read come from StringResources.
+        /// These key constants are not referenced; the element names actually written and read
+        /// come from StringResources.
         /// </summary>
         private const string SheetXKey = "SheetX";
         private const string SheetYKey = "SheetY";
@@ -316,8 +316,7 @@ namespace CurveHelpers
             }
             System.Xml.XmlWriterSettings settings = new System.Xml.XmlWriterSettings();
             settings.Indent = true;
-            System.Xml.XmlWriter xmlWriter = System.Xml.XmlWriter.Create(fileName, settings);
-            using (System.Xml.XmlWriter writer = xmlWriter)
+            using (System.Xml.XmlWriter writer = System.Xml.XmlWriter.Create(fileName, settings))
             {
                 writer.WriteStartDocument();
                 writer.WriteStartElement(StringResources.ReadString(3580));
@@ -385,9 +384,8 @@ namespace CurveHelpers
                     while (enumerator.MoveNext())
                     {
                         XElement sheetElement = enumerator.Current;
-                        // This double negation means the name equals the sheet element name; other
-                        // children of the root are skipped.
-                        if (!(sheetElement.Name != StringResources.ReadString(3601)))
+                        // Only sheet elements are read; other children of the root are skipped.
+                        if (sheetElement.Name == StringResources.ReadString(3601))
                         {
                             using (IEnumerator<XElement> valueEnumerator = sheetElement.Elements().GetEnumerator())
                             {

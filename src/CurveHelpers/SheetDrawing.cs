@@ -93,10 +93,9 @@ namespace CurveHelpers
                 width = (int)Math.Round(lengthX * scale, MidpointRounding.ToEven);
                 height = (int)Math.Round(lengthY * scale, MidpointRounding.ToEven);
             }
-            Image image;
             SheetImageWriter imageWriter = new SheetImageWriter(previewItem);
             // The fileName argument is not used in this method.
-            image = CurveRasterizer.Rasterize(curves, width, height, 1f);
+            Image image = CurveRasterizer.Rasterize(curves, width, height, 1f);
             return imageWriter.Compose(image);
         }
     }

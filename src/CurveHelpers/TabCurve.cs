@@ -45,7 +45,7 @@ namespace CurveHelpers
         public void ComputeTabRanges(float lenght)
         {
             // The length is in model units and is walked along the curve, not in parameter space.
-            double l = (double)lenght;
+            double l = lenght;
 
             if (_baseCurve != null)
             {

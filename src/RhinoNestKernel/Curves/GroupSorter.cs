@@ -88,7 +88,7 @@ namespace RhinoNestKernel.Curves {
 
                 } else {
 
-                    var curve = (item.Geometry as Curve);
+                    var curve = item.Geometry as Curve;
 
                     if (curve.IsClosed) {
                         // The key is the squared bounding-box diagonal, not true area.

@@ -110,7 +110,7 @@ namespace RhinoNestKernel.Curves
 
             foreach (var id in _inputIds)
             {
-                var isClosed = ClassifyCurve(id);
+                ClassifyCurve(id);
 
                 // Every id is stored, even one ClassifyCurve rejected, so BuildResult can look up
                 // polylines for any id.

@@ -142,7 +142,7 @@ namespace RhinoNestKernel.Nesting
 
             if (!Directory.Exists(m_Path))
             {
-                var i = Directory.CreateDirectory(m_Path);
+                Directory.CreateDirectory(m_Path);
             }
 
         }
@@ -357,7 +357,7 @@ namespace RhinoNestKernel.Nesting
             }
             catch (Exception ex)
             {
-                DialogResult result = MessageBox.Show(ex.ToString());
+                MessageBox.Show(ex.ToString());
                 return false;
             }
 

@@ -150,8 +150,7 @@ namespace RhinoNestKernel.Nesting
             {
                 if (_meshToPreview == null)
                 {
-                    Polyline _pl = ExternalPolyline;
-                    _meshToPreview = Mesh.CreateFromClosedPolyline(_pl);
+                    _meshToPreview = Mesh.CreateFromClosedPolyline(ExternalPolyline);
                 }
                 return _meshToPreview;
             }
@@ -172,11 +171,9 @@ namespace RhinoNestKernel.Nesting
         /// </summary>
         public static void ApplyIds(List<RhinoNestObject> objects)
         {
-            var temp = 1;
             for (int i = 0; i < objects.Count; i++)
             {
-                objects[i].Parameters.Id = temp;
-                temp += 1;
+                objects[i].Parameters.Id = i + 1;
             }
         }
         /// <summary>

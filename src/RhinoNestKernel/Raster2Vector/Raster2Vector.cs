@@ -41,12 +41,10 @@ namespace RhinoNestKernel.Raster2Vector
             Bitmap = new Bitmap(bitmap);
             double w = Bitmap.Width;
             double h = Bitmap.Height;
-            double scalefactor ;
             // The longest side maps to 100. A 200x50 image gives 100/200 = 0.5. When the sides are
             // equal, the height branch is used, with the same result.
-            if (w > h) scalefactor = 100 / w;
-            else scalefactor = 100 / h;
-            scaleFactor = scalefactor;
+            if (w > h) scaleFactor = 100 / w;
+            else scaleFactor = 100 / h;
             // The source bitmap is released once copied, so the file given is not kept open.
             bitmap.Dispose();
             imageFilePath = fileToLoad;
@@ -131,10 +129,8 @@ namespace RhinoNestKernel.Raster2Vector
                 //计算最大尺寸为100个像素时的比例系数
                 double w = Bitmap.Width;
                 double h = Bitmap.Height;
-                double scalefactor ;
-                if (w > h) scalefactor = 100 / w;
-                else scalefactor = 100 / h;
-                scaleFactor = scalefactor;
+                if (w > h) scaleFactor = 100 / w;
+                else scaleFactor = 100 / h;
                 imageFilePath = value;
                 UpdateBBOX();
             }
@@ -229,7 +225,7 @@ namespace RhinoNestKernel.Raster2Vector
                         tmpgp = new GraphicsPath();
                     }
                     var cornerList = (PathSegment[])curList[k];
-                    float factor = (float)smoothFactorValue;
+                    float factor = smoothFactorValue;
                     var scale = Transform.Scale(Point3d.Origin, 1.0 / smoothFactorValue);
                     for (int j = 0; j < cornerList.Length; j++) {
                         if (cornerList[j].Type == Vectorizer.SegmentKind.Cubic) {
@@ -238,32 +234,32 @@ namespace RhinoNestKernel.Raster2Vector
                   new Point3d(cornerList[j].StartPoint.X*factor,cornerList[j].StartPoint.Y*factor,0),
                   new Point3d(cornerList[j].MidPoint1.X*factor,cornerList[j].MidPoint1.Y*factor,0),
                   new Point3d(cornerList[j].MidPoint2.X*factor,cornerList[j].MidPoint2.Y*factor,0),
-                  new Point3d(cornerList[j].EndPoint.X*factor,(float)cornerList[j].EndPoint.Y*factor,0)
+                  new Point3d(cornerList[j].EndPoint.X*factor,cornerList[j].EndPoint.Y*factor,0)
                 });
                             crv.Transform(scale);
                             crvs.Add(crv);
                             tmpgp.AddBezier(
-                                (float)(cornerList[j].StartPoint.X) * factor,
-                                (float)(cornerList[j].StartPoint.Y) * factor,
-                                (float)(cornerList[j].MidPoint1.X) * factor,
-                                (float)(cornerList[j].MidPoint1.Y) * factor,
-                                (float)(cornerList[j].MidPoint2.X) * factor,
-                                (float)(cornerList[j].MidPoint2.Y) * factor,
-                                (float)(cornerList[j].EndPoint.X) * factor,
-                                (float)(cornerList[j].EndPoint.Y) * factor);
+                                cornerList[j].StartPoint.X * factor,
+                                cornerList[j].StartPoint.Y * factor,
+                                cornerList[j].MidPoint1.X * factor,
+                                cornerList[j].MidPoint1.Y * factor,
+                                cornerList[j].MidPoint2.X * factor,
+                                cornerList[j].MidPoint2.Y * factor,
+                                cornerList[j].EndPoint.X * factor,
+                                cornerList[j].EndPoint.Y * factor);
                         }
                         else {                                /*绘制直线*/
                             var crv = new LineCurve(new Line(
                               new Point3d(cornerList[j].StartPoint.X * factor, cornerList[j].StartPoint.Y * factor, 0),
                               new Point3d(cornerList[j].EndPoint.X * factor, cornerList[j].EndPoint.Y * factor, 0)
                               ));
-                            var flag = crv.Transform(scale);
+                            crv.Transform(scale);
                             crvs.Add(crv);
                             tmpgp.AddLine(
-                                (float)(cornerList[j].StartPoint.X) * factor,
-                                (float)(cornerList[j].StartPoint.Y) * factor,
-                                (float)(cornerList[j].EndPoint.X) * factor,
-                                (float)(cornerList[j].EndPoint.Y) * factor);
+                                cornerList[j].StartPoint.X * factor,
+                                cornerList[j].StartPoint.Y * factor,
+                                cornerList[j].EndPoint.X * factor,
+                                cornerList[j].EndPoint.Y * factor);
                         }
                     }
                     if (k > 0 && gp != null && tmpgp != null) {
@@ -282,15 +278,15 @@ namespace RhinoNestKernel.Raster2Vector
                 var realSize = currentBitmap.Size;
                 var vec = new Vector3d(size.Width / -2.0, size.Height / -2.0, 0);
                 //对画图平面的缩放倍数
-                var modify = (double)size.Width / (double)realSize.Width;
+                var modify = (double)size.Width / realSize.Width;
 
                 // Order matters. Scale pixels to plane units first, so the half-size shift in vec
                 // (already in plane units) centres the picture on the origin. Only then mirror, so
                 // the flip happens about the centre line. For example, a 400 px wide image whose
                 // plane width is 200 gets modify = 0.5, then shifts by -100 in X.
                 foreach (var crv in crvs) {
-                    var flag = crv.Transform(Transform.Scale(Plane.WorldXY, modify, modify, 1));
-                    flag = crv.Translate(vec);
+                    crv.Transform(Transform.Scale(Plane.WorldXY, modify, modify, 1));
+                    crv.Translate(vec);
                     crv.Transform(mirrorTransform);
                 }
             }

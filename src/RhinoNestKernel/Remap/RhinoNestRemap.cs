@@ -136,7 +136,7 @@ namespace RhinoNestKernel.Remap
                 }
                 // Reports progress before item i is done, e.g. 4 items give 0, 25, 50, 75, so 100
                 // is never reported from here.
-                double progress = ((double)i / (double)InputCurves.Count) * 100d;
+                double progress = ((double)i / InputCurves.Count) * 100d;
                 if (this.OnProgressChanged != null)
                     this.OnProgressChanged(this, new ProgressChangedEventArgs { Progress = (int)progress });
 
@@ -163,14 +163,14 @@ namespace RhinoNestKernel.Remap
                     plane = new Plane(start, mid, end);
                 }
                 Transform xform1 = Transform.PlaneToPlane(plane, Plane.WorldXY);
-                bool RetVal1 = profile.Transform(xform1);
+                profile.Transform(xform1);
 
                 Transform xform2 = Transform.Identity;
                 if (Criterion != MinimizeCrtirion.None)
                 {
                     Plane minorPlane = GetMinimalBoundingPlane(profile, Criterion == MinimizeCrtirion.X);
                     xform2 = Transform.PlaneToPlane(Plane.WorldXY, minorPlane);
-                    bool RetVal2 = profile.Transform(xform2);
+                    profile.Transform(xform2);
                 }
 
                 BoundingBox bb = profile.GetBoundingBox(true);
@@ -182,7 +182,7 @@ namespace RhinoNestKernel.Remap
                 profile.Transform(boundingBoxXform);
 
                 Transform shiftXform = Transform.Translation(Vector3d.XAxis * startX);
-                bool RetVal3 = profile.Transform(shiftXform);
+                profile.Transform(shiftXform);
 
                 // Rhino transforms compose right to left, so xform1 is applied first and
                 // shiftXform last.
@@ -192,12 +192,12 @@ namespace RhinoNestKernel.Remap
                 // lines up with its curve before the Z drop below.
                 GeometryBase outputObject = InputGeometry[i].Duplicate();
                 outputObject.Transform(totalTransform);
-                outputObject = outputObject.Duplicate(); ;
+                outputObject = outputObject.Duplicate();
                 bb = outputObject.GetBoundingBox(true);
                 // With NegativeZ the object's top is moved to Z = 0 so it sits below the ground
                 // plane; otherwise its bottom is, so it sits above.
                 Transform xformZ = Transform.Translation(Vector3d.ZAxis * (m_negativeZ ? -bb.Max.Z : -bb.Min.Z));
-                bool RetVal = outputObject.Transform(xformZ);
+                outputObject.Transform(xformZ);
                 bb.Transform(xformZ);
                 totalTransform = xformZ * totalTransform;
                 if (Flip[i])
@@ -205,7 +205,7 @@ namespace RhinoNestKernel.Remap
                     // A half turn about X through the box centre keeps the piece on the same X
                     // span, so startX stays valid.
                     Transform xFormFlip = Transform.Rotation(Math.PI, Vector3d.XAxis, bb.Center);
-                    bool flippedOk = outputObject.Transform(xFormFlip);
+                    outputObject.Transform(xFormFlip);
                     // The flip is prepended after the Z drop so the stored transform reproduces
                     // the flipped object from the input geometry.
                     totalTransform = xFormFlip * totalTransform;
@@ -245,7 +245,7 @@ namespace RhinoNestKernel.Remap
                     continue;
 
                 GeometryBase newObj = gb.Duplicate();
-                bool success = newObj.Transform(t);
+                newObj.Transform(t);
                 retVal.Add(newObj);
             }
             return retVal;
@@ -264,7 +264,7 @@ namespace RhinoNestKernel.Remap
             // The profile is turned in 0.25 degree steps a full circle, 1440 steps.
             for (; angle < 2 * Math.PI; angle += RhinoMath.ToRadians(0.25))
             {
-                bool rotOK = profile.Rotate(RhinoMath.ToRadians(0.25), Plane.WorldXY.Normal, centroid);
+                profile.Rotate(RhinoMath.ToRadians(0.25), Plane.WorldXY.Normal, centroid);
                 BoundingBox bb = profile.GetBoundingBox(false);
                 double length = minimizeX ? bb.Max.X - bb.Min.X : bb.Max.Y - bb.Min.Y;
                 if (length < min)
@@ -274,14 +274,14 @@ namespace RhinoNestKernel.Remap
                 }
             }
             Plane minorPlane = new Plane(centroid, Vector3d.XAxis, Vector3d.YAxis);
-            bool minRotOK = minorPlane.Rotate(minAngle, Plane.WorldXY.Normal, centroid);
+            minorPlane.Rotate(minAngle, Plane.WorldXY.Normal, centroid);
             BoundingBox test = profile.GetBoundingBox(false);
             Point3d p1 = new Point3d(test.Min), p2 = new Point3d(test.Min.X, (test.Min.Y + test.Max.Y) / 2, test.Min.Z), p3 = new Point3d(test.Min.X, test.Max.Y, test.Min.Z);
 
             double tMin, tP2, tP3;
             profile.ClosestPoint(p1, out tMin);
-            bool closestOk2 = profile.ClosestPoint(p2, out tP2);
-            bool closestOk3 = profile.ClosestPoint(p3, out tP3);
+            profile.ClosestPoint(p2, out tP2);
+            profile.ClosestPoint(p3, out tP3);
             p1 = profile.PointAt(tMin);
             p2 = profile.PointAt(tP2);
             p3 = profile.PointAt(tP3);
@@ -291,13 +291,13 @@ namespace RhinoNestKernel.Remap
             if (Vector3d.VectorAngle((p1 - p2), (p2 - p3)) < RhinoDoc.ActiveDoc.ModelAngleToleranceRadians * 2)
             {
                 Vector3d vector1 = p1 - p3;
-                bool unitizedp = vector1.Unitize();
+                vector1.Unitize();
                 double rotateAngle = Vector3d.VectorAngle(Vector3d.YAxis, vector1, Plane.WorldXY);
                 p1.Transform(Transform.Rotation(-rotateAngle, Plane.WorldXY.Normal, p1));
-                bool rotOK = profile.Transform(Transform.Rotation(-rotateAngle, Plane.WorldXY.Normal, p1));
-                bool minRotOK1 = minorPlane.Rotate(rotateAngle, Plane.WorldXY.Normal, p1);
-                bool trnOK = minorPlane.Translate(new Vector3d(-p1.X, -p1.Y, 0));
-                bool trnObjOK = profile.Translate(new Vector3d(-p1.X, -p1.Y, 0));
+                profile.Transform(Transform.Rotation(-rotateAngle, Plane.WorldXY.Normal, p1));
+                minorPlane.Rotate(rotateAngle, Plane.WorldXY.Normal, p1);
+                minorPlane.Translate(new Vector3d(-p1.X, -p1.Y, 0));
+                profile.Translate(new Vector3d(-p1.X, -p1.Y, 0));
             }
             return minorPlane;
         }
