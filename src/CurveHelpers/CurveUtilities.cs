@@ -413,8 +413,8 @@ namespace CurveHelpers
             Point3d rightCenter = new Point3d(boundingBox.Max.X, (boundingBox.Min.Y + boundingBox.Max.Y) / 2.0, 0.0);
             // Each arc spans π, a half circle. The two plane orientations make the left arc bulge
             // to -X and the right arc to +X.
-            Arc leftArc = new Arc(new Plane(Point3d.Origin, -Vector3d.YAxis, -Vector3d.XAxis), leftCenter, boundingBox.Center.Y - boundingBox.Min.Y, 3.141592653589793);
-            Arc rightArc = new Arc(new Plane(Point3d.Origin, Vector3d.YAxis, Vector3d.XAxis), rightCenter, boundingBox.Center.Y - boundingBox.Min.Y, 3.141592653589793);
+            Arc leftArc = new Arc(new Plane(Point3d.Origin, -Vector3d.YAxis, -Vector3d.XAxis), leftCenter, boundingBox.Center.Y - boundingBox.Min.Y, Math.PI);
+            Arc rightArc = new Arc(new Plane(Point3d.Origin, Vector3d.YAxis, Vector3d.XAxis), rightCenter, boundingBox.Center.Y - boundingBox.Min.Y, Math.PI);
             LineCurve topLine = new LineCurve(leftArc.StartPoint, rightArc.EndPoint);
             LineCurve bottomLine = new LineCurve(leftArc.EndPoint, rightArc.StartPoint);
             curves.Add(leftArc.ToNurbsCurve());
@@ -1411,7 +1411,7 @@ namespace CurveHelpers
                     for (int j = 0; j < curves.Count; j++)
                     {
                         Curve mirrored = curves[j].DuplicateCurve();
-                        mirrored.Transform(Transform.Mirror(boundingBox.Center, new Vector3d(1.0, 0.0, 0.0)));
+                        mirrored.Transform(Transform.Mirror(boundingBox.Center, Vector3d.XAxis));
                         curves[j] = mirrored;
                     }
                 }
@@ -1420,7 +1420,7 @@ namespace CurveHelpers
                     for (int k = 0; k < curves.Count; k++)
                     {
                         Curve mirrored = curves[k].DuplicateCurve();
-                        mirrored.Transform(Transform.Mirror(boundingBox.Center, new Vector3d(0.0, 1.0, 0.0)));
+                        mirrored.Transform(Transform.Mirror(boundingBox.Center, Vector3d.YAxis));
                         curves[k] = mirrored;
                     }
                 }
@@ -1550,7 +1550,7 @@ namespace CurveHelpers
                 {
                     // GDI+ has Y pointing down. Mirroring across the X axis turns the glyphs
                     // upright in Rhino's Y-up space.
-                    Transform xform = Transform.Mirror(new Point3d(0.0, 0.0, 0.0), new Vector3d(0.0, 1.0, 0.0));
+                    Transform xform = Transform.Mirror(Point3d.Origin, Vector3d.YAxis);
                     Curve mirrored = curve.DuplicateCurve();
                     mirrored.Transform(xform);
                     mirroredCurves.Add(mirrored);

@@ -83,13 +83,13 @@ namespace CurveHelpers
             // the other branch rounds them to the nearest value, with ties going to the even one.
             if (lengthX / lengthY > 1.0)
             {
-                double scale = 3840.0 / lengthX;
+                double scale = MaxImageSize / lengthX;
                 width = (int)(lengthX * scale);
                 height = (int)(lengthY * scale);
             }
             else
             {
-                double scale = 3840.0 / lengthY;
+                double scale = MaxImageSize / lengthY;
                 width = (int)Math.Round(lengthX * scale, MidpointRounding.ToEven);
                 height = (int)Math.Round(lengthY * scale, MidpointRounding.ToEven);
             }

@@ -300,7 +300,7 @@ namespace RhinoNestKernel.Licensing {
             this.companyLabel.Margin = new System.Windows.Forms.Padding(4, 5, 4, 5);
             this.companyLabel.Name = StringResources.ReadString(12330);
             this.companyLabel.Size = new System.Drawing.Size(112, 31);
-            this.companyLabel.TabIndex = DialogPadding;
+            this.companyLabel.TabIndex = 10;
             this.companyLabel.Text = StringResources.ReadString(3774);
             this.companyLabel.TextAlignment = System.Drawing.StringAlignment.Far;
             // contactHintLabel
@@ -393,7 +393,7 @@ namespace RhinoNestKernel.Licensing {
             this.activateButton.Name = StringResources.ReadString(12785);
             this.activateButton.Size = new System.Drawing.Size(116, 54);
             this.activateButton.Style = DevComponents.DotNetBar.eDotNetBarStyle.StyleManagerControlled;
-            this.activateButton.TabIndex = DialogPadding;
+            this.activateButton.TabIndex = 10;
             this.activateButton.Text = StringResources.ReadString(12814);
             this.activateButton.Visible = false;
             this.activateButton.Click += new System.EventHandler(this.OnActivateClicked);

@@ -271,7 +271,7 @@ namespace RhinoNestKernel.Raster2Vector
             }
             if (curveList != null) {
                 //镜像下边
-                var mirrorTransform = Transform.Mirror(new Point3d(0, 0, 0), Vector3d.YAxis);
+                var mirrorTransform = Transform.Mirror(Point3d.Origin, Vector3d.YAxis);
                 //求出平面尺寸
                 var size = BitmapHelper.ConvertPixelToPlane(currentBitmap);
                 //平面坐标系中图片的尺寸
